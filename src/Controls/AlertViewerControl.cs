@@ -9,7 +9,6 @@ using System.Windows.Forms;
 using PEXShared.Controls;
 using PEXShared.Data;
 using PEXShared.Forms;
-using PEXShared.Filters;
 using PEXShared.Interfaces;
 using PEXShared.Miscellaneous;
 using PEXShared.Navigation;

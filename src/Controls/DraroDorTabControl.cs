@@ -9,6 +9,7 @@ using PEXShared.Interfaces;
 namespace DraroDor.Controls
 {
     public delegate void TabItemSelected(object sender, int tabID);
+    public delegate void GridItemClicked(object sender, PEXShared.Controls.TuxedoCommandBarEventArgs e);
     
     public class DraroDorTabControl : UserControl, ISupportTabbing
     {

@@ -399,9 +399,9 @@ namespace DraroDor.Forms
 
 		private void menuItemDelete_Click( object sender, EventArgs e )
 		{
-			// The deleted item is the one selected in the list handler, not the one taken from the
-			// viewer.
-			AlertItem ali = this.alertsHandler.GetSelectedItem() as AlertItem;
+			// The deleted item is the one shown in the viewer, which is not always the one selected
+			// in the list (the form may open straight on an alert).
+			AlertItem ali = this.ctrlAlertsViewer.Item;
 			if (ali == null)
 			{
 				return;

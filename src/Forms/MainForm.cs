@@ -143,7 +143,7 @@ namespace DraroDor.Forms
 							new FormProperty("InitialStock", new StockItem(string.Empty))
 						};
 
-                        LoadForm(FormTypeFromAlias("MONEY"), properties);
+                        LoadForm(FormTypeFromAlias("STOCKS"), properties);
                     }
                     break;
                 case LaunchChannel.Channel_Weather:
@@ -1060,6 +1060,8 @@ namespace DraroDor.Forms
             logger.info("ProxyControl_ProxyRequestCompleted");
             SupercallProxyServer ps = (SupercallProxyServer)ProxyControl.ProxyServer;
             Controls.Remove(ProxyControl);
+            ProxyControl.Dispose();
+            ProxyControl = null;
 
             bUpdating = false;
             Cursor.Current = System.Windows.Forms.Cursors.Default;
@@ -1575,6 +1577,10 @@ namespace DraroDor.Forms
             if (bEnabled)
             {
                 List<ISupportGetTickerText> list = new List<ISupportGetTickerText>();
+                if (AlertSettings.UnreadAlertsExist)
+                {
+                    list.Add(new InboxTickerNewsItem());
+                }
 
                 List<NewsItem> items = NewsItemsCache.Instance.GetItemsForCategory(NewsSettings.Instance.TopNewsCategoryID);
 

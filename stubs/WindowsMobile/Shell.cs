@@ -1,0 +1,32 @@
+// Stand-in for the device shell's Process.Start(url), help viewer and SystemIdleTimerReset (Mono here cannot hand a URL to a browser): opened links and help pages are recorded in the outbox.
+using System;
+
+namespace DeviceShell
+{
+	/// <summary>
+	/// The device shell: opens links, files and help pages, and keeps the device awake.
+	/// </summary>
+	public static class Shell
+	{
+		// When the idle timer was last reset (DateTime.MinValue: never).
+		public static DateTime LastIdleReset { get; private set; }
+
+		// Outbox kind "open", the link or file as recipient.
+		public static void Open(string target)
+		{
+			Outbox.Write("open", target, "");
+		}
+
+		// Outbox kind "help", the help page's path as recipient.
+		public static void OpenHelp(string path)
+		{
+			Outbox.Write("help", path, "");
+		}
+
+		// Keeps the stand-in device awake: the idle timer starts again now.
+		public static void ResetIdleTimer()
+		{
+			LastIdleReset = DateTime.Now;
+		}
+	}
+}
