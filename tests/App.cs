@@ -25,7 +25,7 @@ namespace DraroDor.Tests
 	internal sealed class App : IDisposable
 	{
 		public static readonly string Bin = AppDomain.CurrentDomain.BaseDirectory;
-		public static readonly string Served = Path.Combine(Path.GetTempPath(), "drarodor-served");
+		public static readonly string Served = Path.Combine(Path.GetTempPath(), "drarodor-served-" + Process.GetCurrentProcess().Id);
 		private static Process server;
 		private static readonly System.Collections.Concurrent.BlockingCollection<Action> uiWork = new System.Collections.Concurrent.BlockingCollection<Action>();
 		private static Thread ui;
