@@ -243,6 +243,7 @@ namespace DraroDor.Forms
             rcControls.CustomFormButtonClicked +=
                 new PEXShared.Controls.CustomFormButtonClicked(rcControls_CustomFormButtonClicked);
 
+            rcControls.Visible = true;
             rcControls.SelectedNdx = 2;
             rcControls.BeginEditMode(0);
         }
