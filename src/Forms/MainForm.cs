@@ -2090,7 +2090,8 @@ namespace DraroDor.Forms
             else
             {
                 AlertsForm form = new AlertsForm(item);
-                ShowDialog(form);
+                form.ShowDialog();
+                form.Dispose();
             }
 
             if (ProvideServiceOwner != null)
