@@ -29,6 +29,8 @@ namespace PEXShared.Controls
 		{
 			this.ResizeRedraw = true;
 			this.Height = TickerHeight;
+			// Hidden until its owner has messages for it (AlertsForm leaves it so when ads are off).
+			this.Visible = false;
 			this.timer.Interval = 3000;
 			this.timer.Tick += this.Timer_Tick;
 		}

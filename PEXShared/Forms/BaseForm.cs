@@ -106,6 +106,27 @@ namespace PEXShared.Forms
 			base.OnHelpRequested(hevent);
 		}
 
+		/// <summary>
+		/// On a form moved through by ActiveControl the arrows reach its KeyDown, instead of moving
+		/// the focus from one child control to the next.
+		/// </summary>
+		protected override bool ProcessDialogKey(Keys keyData)
+		{
+			switch (keyData)
+			{
+				case Keys.Up:
+				case Keys.Down:
+				case Keys.Left:
+				case Keys.Right:
+					if (this.activeControl != null)
+					{
+						return false;
+					}
+					break;
+			}
+			return base.ProcessDialogKey(keyData);
+		}
+
 		protected void InitializeTitleBarCommandBar(TuxedoCommandBar bar)
 		{
 			InitializeTitleBarCommandBar(bar, this.ApplicationName);

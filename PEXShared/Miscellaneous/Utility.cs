@@ -347,7 +347,8 @@ namespace PEXShared.Miscellaneous
 					if (bUrl && urls != null)
 					{
 						UrlInfo info = new UrlInfo();
-						info.rc = rcLink;
+						// 2 px wider each side (the inset), so a frame drawn just inside it clears the glyphs
+						info.rc = Rectangle.Inflate(rcLink, 2, 0);
 						info.Url = word.TrimEnd('.', ',', ';', ':', '!', '?', ')');
 						urls.Add(info);
 					}
