@@ -252,10 +252,8 @@ namespace DraroDor.Tests
 			l.Start();
 			int port = ((IPEndPoint)l.LocalEndpoint).Port;
 			l.Stop();
-			server = Process.Start(new ProcessStartInfo("python3", "-m http.server --bind 127.0.0.1 " + port + " --directory " + Served) { UseShellExecute = false, RedirectStandardError = true, RedirectStandardOutput = true });
-			server.ErrorDataReceived += (s, e) => { };
-			server.BeginErrorReadLine();
-			AppDomain.CurrentDomain.ProcessExit += (s, e) => { try { server.Kill(); } catch (InvalidOperationException) { } };
+			// The server ends when this process's end closes its standard input.
+			server = Process.Start(new ProcessStartInfo("sh", "-c \"python3 -m http.server --bind 127.0.0.1 " + port + " --directory " + Served + " >/dev/null 2>&1 & read x; kill $!\"") { UseShellExecute = false, RedirectStandardInput = true });
 			Configuration.GetProperty("serverurl");
 			((IDictionary)typeof(Configuration).GetField("properties", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null))["serverurl"] = "http://127.0.0.1:" + port + "/";
 			for (int i = 0; i < 100; i++)
@@ -269,7 +267,7 @@ namespace DraroDor.Tests
 		{
 			if (server != null)
 			{
-				server.Kill();
+				server.StandardInput.Close();
 				server.WaitForExit();
 				server = null;
 			}

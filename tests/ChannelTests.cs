@@ -38,10 +38,16 @@ namespace DraroDor.Tests
 			Microsoft.WindowsCE.Forms.MessageWindow.PostMessage(ref m);
 		}
 
+		// The forms of this run (a form closed while loading stays listed, disposed, under Mono).
+		private static IEnumerable<Form> Live()
+		{
+			return Application.OpenForms.Cast<Form>().Where(f => !f.IsDisposed);
+		}
+
 		private static void WaitMainScreen(App app)
 		{
-			app.Until(() => app.Do(() => Application.OpenForms.Count == 1 && app.Main.Visible));
-			Assert.True(app.Do(() => Application.OpenForms.Count == 1 && app.Main.Visible && ((IList)App.Field(app.Main, "ActiveChannels")).Count == 0));
+			app.Until(() => app.Do(() => Live().Count() == 1 && app.Main.Visible));
+			Assert.True(app.Do(() => Live().Count() == 1 && app.Main.Visible && ((IList)App.Field(app.Main, "ActiveChannels")).Count == 0));
 		}
 
 		private static string Story(int n)
@@ -179,7 +185,7 @@ namespace DraroDor.Tests
 				app.OnForm("ShareContentForm", f => HomeScreen(1, 0));
 				app.OnForm(f => f is News, f =>
 				{
-					seen = Ch(f).ShownText + ": " + string.Join(",", Application.OpenForms.Cast<Form>().Select(o => o.GetType().Name + " " + o.Visible));
+					seen = Ch(f).ShownText + ": " + string.Join(",", Live().Select(o => o.GetType().Name + " " + o.Visible));
 					Ch(f).menuBack.PerformClick();
 				});
 				Open(app, 3);

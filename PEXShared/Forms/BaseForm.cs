@@ -58,23 +58,6 @@ namespace PEXShared.Forms
 		public CommonViewType ReturnType { get; protected set; }
 
 		/// <summary>
-		/// The arrows are the forms' own (their KeyDown moves through ISupportTabbing), as on the
-		/// device: Windows Forms would take them to move the focus itself, and KeyDown never came.
-		/// </summary>
-		protected override bool ProcessDialogKey(Keys keyData)
-		{
-			switch (keyData)
-			{
-				case Keys.Left:
-				case Keys.Right:
-				case Keys.Up:
-				case Keys.Down:
-					return false;
-			}
-			return base.ProcessDialogKey(keyData);
-		}
-
-		/// <summary>
 		/// The control that has the keyboard; the old one loses its focus drawing, the new one
 		/// gains it and takes the real focus.
 		/// </summary>
