@@ -113,17 +113,21 @@ namespace Channels
 		}
 
 		/// <summary>
-		/// Shows the handed value: a story's title, a stock's symbol, a location's name.
+		/// Shows the value it was handed: a story's title, a stock's symbol, a location's name.
 		/// </summary>
-		public override void SetFormProperty(FormProperty property)
+		protected override void OnLoad(EventArgs e)
 		{
-			base.SetFormProperty(property);
-			NewsItem story = property.Value as NewsItem;
-			StockItem stock = property.Value as StockItem;
-			LocationItem location = property.Value as LocationItem;
-			this.shown = (story != null) ? story.Title : (stock != null) ? stock.Symbol
-				: (location != null) ? location.LocationDesc : Convert.ToString(property.Value);
-			this.RefreshText();
+			object value = this.GetFormProperty("TopNewsStory") ?? this.GetFormProperty("InitialStock") ?? this.GetFormProperty("InitialLocation");
+			if (value != null)
+			{
+				NewsItem story = value as NewsItem;
+				StockItem stock = value as StockItem;
+				LocationItem location = value as LocationItem;
+				this.shown = (story != null) ? story.Title : (stock != null) ? stock.Symbol
+					: (location != null) ? location.LocationDesc : Convert.ToString(value);
+				this.RefreshText();
+			}
+			base.OnLoad(e);
 		}
 
 		internal string ShownText

@@ -29,11 +29,6 @@ namespace Microsoft.WindowsCE.Forms
 			}
 		}
 
-		public IntPtr Hwnd
-		{
-			get { return this.hwnd; }
-		}
-
 		// The newest window with a text is the one FindWindow returns and the one watching its folder.
 		public string Text
 		{
@@ -87,16 +82,6 @@ namespace Microsoft.WindowsCE.Forms
 
 		public static void PostMessage(ref Message m)
 		{
-			Deliver(ref m, false);
-		}
-
-		public static void SendMessage(ref Message m)
-		{
-			Deliver(ref m, true);
-		}
-
-		private static void Deliver(ref Message m, bool bWait)
-		{
 			IntPtr hwnd = m.HWnd;
 			MessageWindow w;
 			lock (windows)
@@ -108,16 +93,7 @@ namespace Microsoft.WindowsCE.Forms
 				return;
 			}
 			Message copy = m;
-			SendOrPostCallback call = delegate { w.WndProc(ref copy); };
-			if (bWait)
-			{
-				w.context.Send(call, null);
-				m = copy;
-			}
-			else
-			{
-				w.context.Post(call, null);
-			}
+			w.context.Post(delegate { w.WndProc(ref copy); }, null);
 		}
 
 		private void StopWatching()
