@@ -120,7 +120,7 @@ namespace DraroDor.Tests
 				app.OnForm(f => f is Search, f => { Ch(f).textInput.Text = "pizza"; Ch(f).menuFind.PerformClick(); });
 				for (int i = 0; i < 4; i++)
 				{
-					app.OnForm(f => f is Maps, f => { seen.Add(Ch(f).ShownText + ", channel shown " + sportsShown()); Ch(f).menuBack.PerformClick(); });
+					app.OnForm(f => f is Maps, f => { seen.Add(App.Field(f, "shown") + ", channel shown " + sportsShown()); Ch(f).menuBack.PerformClick(); });
 				}
 				app.OnForm("CatalogForm", f => { seen.Add(f.Text); f.Close(); });
 				app.OnForm("CatalogForm", f => { seen.Add(f.Text); f.Close(); });
@@ -152,7 +152,7 @@ namespace DraroDor.Tests
 				List<string> seen = new List<string>();
 				for (int i = 0; i < 3; i++)
 				{
-					app.OnForm("ChannelForm", f => { seen.Add(Ch(f).Alias + ": " + Ch(f).ShownText); Ch(f).menuBack.PerformClick(); });
+					app.OnForm("ChannelForm", f => { seen.Add(Ch(f).Alias + ": " + App.Field(f, "shown")); Ch(f).menuBack.PerformClick(); });
 				}
 				HomeScreen(1, 2);
 				app.Until(() => seen.Count == 1);
@@ -185,7 +185,7 @@ namespace DraroDor.Tests
 				app.OnForm("ShareContentForm", f => HomeScreen(1, 0));
 				app.OnForm(f => f is News, f =>
 				{
-					seen = Ch(f).ShownText + ": " + string.Join(",", Live().Select(o => o.GetType().Name + " " + o.Visible));
+					seen = App.Field(f, "shown") + ": " + string.Join(",", Live().Select(o => o.GetType().Name + " " + o.Visible));
 					Ch(f).menuBack.PerformClick();
 				});
 				Open(app, 3);

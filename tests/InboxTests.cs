@@ -310,7 +310,7 @@ namespace DraroDor.Tests
 				OnInbox(app, f =>
 				{
 					VerticalTickerControl banner = (VerticalTickerControl)App.Field(f, "AdsBanner");
-					Assert.True(banner.Visible && banner.Started);
+					Assert.True(banner.Visible && ((Timer)App.Field(banner, "timer")).Enabled);
 					// Left to the first ad, a link: a tap opens it and the inbox stays.
 					while (banner.MoveLeft(false)) { }
 					App.Call(banner, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0));

@@ -52,7 +52,7 @@ namespace DraroDor.Tests
 		/// </summary>
 		private static void Type(App app, Form form, string rc, string text)
 		{
-			Run(app, form, () => ((RenderedControl)App.Field(form, rc)).EditBox.Text = text);
+			Run(app, form, () => ((TextBox)App.Field(App.Field(form, rc), "editBox")).Text = text);
 		}
 
 		private static void Share(App app, Form form)
@@ -100,7 +100,7 @@ namespace DraroDor.Tests
 				Type(app, form, "rcData", "5550123");
 				Share(app, form);
 				Assert.Equal(Strings.PhoneNumberMsg, app.LastMessage);
-				Assert.True(app.Do(() => rc.SelectedNdx == 0 && rc.EditBox.Visible && rc.EditBox.Text == "5550123"));
+				Assert.True(app.Do(() => rc.SelectedNdx == 0 && ((TextBox)App.Field(rc, "editBox")).Visible && ((TextBox)App.Field(rc, "editBox")).Text == "5550123"));
 
 				// Contacts... fills the number; an empty From is sent as "A Friend".
 				PickContact(app, 0);
@@ -124,7 +124,7 @@ namespace DraroDor.Tests
 				// Opened again, it edits the number, which the field cache brings back.
 				form = Open(app, "ShareForm", () => app.Click("menuShare"));
 				rc = (RenderedControl)App.Field(form, "rcData");
-				Assert.True(app.Do(() => rc.SelectedNdx == 0 && rc.EditBox.Visible && rc.EditBox.Text == "4255550199"));
+				Assert.True(app.Do(() => rc.SelectedNdx == 0 && ((TextBox)App.Field(rc, "editBox")).Visible && ((TextBox)App.Field(rc, "editBox")).Text == "4255550199"));
 				Share(app, form);
 				Assert.Equal(3, App.Outbox("sms").Length);
 				Run(app, form, form.Close);

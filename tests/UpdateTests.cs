@@ -48,7 +48,7 @@ namespace DraroDor.Tests
 			{
 				VerticalTickerControl t = Ticker(app);
 				while (t.MoveLeft(false)) { }
-				while (!which(t.Items[t.CurrentIndex]) && t.MoveRight(false)) { }
+				while (!which(t.Items[(int)App.Field(t, "currentIndex")]) && t.MoveRight(false)) { }
 				t.Action();
 			});
 		}
@@ -99,7 +99,7 @@ namespace DraroDor.Tests
 				Assert.Equal(string.Format(Strings.InboxMessage, AlertSettings.UnreadItems), texts[0]);
 				Assert.StartsWith("Top stories " + NewsSettings.Instance.DateLastUpdated.ToString("M/d"), texts[1]);
 				Assert.Equal(expected, texts.Skip(2));
-				Assert.True(app.Do(() => Ticker(app).Started && Ticker(app).Visible));
+				Assert.True(app.Do(() => ((System.Windows.Forms.Timer)App.Field(Ticker(app), "timer")).Enabled && Ticker(app).Visible));
 				string cache = Path.Combine(App.Bin, "cache");
 				app.Until(() => File.Exists(Path.Combine(cache, "NewsItemsCache.xml")) && File.ReadAllText(Path.Combine(cache, "NewsItemsCache.xml")).Contains("Spring fair"));
 				Assert.Contains("Spring fair", File.ReadAllText(Path.Combine(cache, "NewsItemsCache.xml")));
@@ -147,7 +147,7 @@ namespace DraroDor.Tests
 				Assert.IsType<InboxTickerNewsItem>(app.Do(() => Ticker(app).Items[0]));
 
 				string alias = null, shown = null;
-				app.OnForm("ChannelForm", f => { alias = ((ChannelForm)f).Alias; shown = ((ChannelForm)f).ShownText; ((ChannelForm)f).menuBack.PerformClick(); });
+				app.OnForm("ChannelForm", f => { alias = ((ChannelForm)f).Alias; shown = (string)App.Field(f, "shown"); ((ChannelForm)f).menuBack.PerformClick(); });
 				ClickTicker(app, i => i.GetTickerText() == Stories[2]);
 				app.WaitAnswered();
 				app.Until(() => app.Do(() => App.Field(app.Main, "curForm") == null));

@@ -41,19 +41,9 @@ namespace PEXShared.Controls
 			get { return Constants.FontBoldHeight + 6; }
 		}
 
-		internal int CurrentIndex
-		{
-			get { return this.currentIndex; }
-		}
-
 		internal List<ISupportGetTickerText> Items
 		{
 			get { return this.items; }
-		}
-
-		internal bool Started
-		{
-			get { return this.timer.Enabled; }
 		}
 
 		/// <summary>

@@ -130,11 +130,6 @@ namespace Channels
 			base.OnLoad(e);
 		}
 
-		internal string ShownText
-		{
-			get { return this.shown; }
-		}
-
 		private void RefreshText()
 		{
 			this.labelHeading.Text = this.Alias + " - " + this.shortdesc + "\n" + this.shown;
