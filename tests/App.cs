@@ -44,6 +44,7 @@ namespace DraroDor.Tests
 		public static App Start(bool bFresh = true, Action prepare = null)
 		{
 			StartServer(bFresh);
+			ResetStatics();
 			if (bFresh)
 			{
 				foreach (string dir in new[] { "cache", "outbox", "upgrades" })
@@ -51,7 +52,6 @@ namespace DraroDor.Tests
 					if (Directory.Exists(Path.Combine(Bin, dir))) Directory.Delete(Path.Combine(Bin, dir), true);
 				}
 			}
-			ResetStatics();
 			App app = new App();
 			if (prepare != null) prepare();
 			MainForm old = MainForm.Instance;
@@ -203,6 +203,14 @@ namespace DraroDor.Tests
 				if (p != null) return p.GetValue(o);
 			}
 			throw new MissingMemberException(o.GetType().Name, name);
+		}
+
+		/// <summary>
+		/// The lines a ticker was given.
+		/// </summary>
+		public static List<PEXShared.Interfaces.ISupportGetTickerText> Lines(object ticker)
+		{
+			return (List<PEXShared.Interfaces.ISupportGetTickerText>)Field(ticker, "items");
 		}
 
 		public static void Call(object o, string method, params object[] args)

@@ -72,7 +72,7 @@ namespace DraroDor.Tests
 		{
 			TuxedoCommandBar bar = (TuxedoCommandBar)App.Field(f, "CommandBar");
 			bar.SetSelectedIndexToStart();
-			while (bar.GetItem(bar.SelectedIndex).Text != text) Assert.True(bar.MoveRight(false), text);
+			while (bar.GetItem((int)App.Field(bar, "selectedIndex")).Text != text) Assert.True(bar.MoveRight(false), text);
 			bar.Action();
 		}
 
@@ -171,7 +171,7 @@ namespace DraroDor.Tests
 				// Opened from the ticker's inbox notice.
 				Assert.Equal("Inbox!", Bar(app)[2]);
 				VerticalTickerControl ticker = (VerticalTickerControl)App.Field(app.Main, "NewsTicker");
-				Assert.IsType<InboxTickerNewsItem>(app.Do(() => ticker.Items[0]));
+				Assert.IsType<InboxTickerNewsItem>(app.Do(() => App.Lines(ticker)[0]));
 				Begin(app, () => { while (ticker.MoveLeft(false)) { } ticker.Action(); });
 				End(app);
 				Assert.Equal("Inbox", Bar(app)[2]);
@@ -256,6 +256,7 @@ namespace DraroDor.Tests
 				app.Until(() => inbox != null && app.Do(() => Rows(inbox).Exists(a => a.ID == "A6")) || this.failed != null);
 				Check();
 				Assert.Contains("A6", app.Do(() => Rows(inbox).Select(a => a.ID)));
+				Assert.DoesNotContain("A3", app.Do(() => AlertSettings.Instance.Items.Select(a => a.ID)));
 				app.Post(() => inbox.Close());
 				End(app);
 			}
@@ -288,10 +289,9 @@ namespace DraroDor.Tests
 				Assert.Equal(empty, app.Do(() => Draw(new AlertsListHandler())));
 
 				app.OnMessage();
-				app.OnMessage();
-				Begin(app, () => { Utility.CommonService.DisplayAlert(null, "A5"); Utility.CommonService.DisplayAlert(null, "A9"); });
+				Begin(app, () => Utility.CommonService.DisplayAlert(null, "A5"));
 				End(app);
-				Assert.Equal(new[] { "This message is not available.", "This message is not available." }, app.Messages);
+				Assert.Equal(new[] { "This message is not available." }, app.Messages);
 			}
 		}
 

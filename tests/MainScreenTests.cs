@@ -43,7 +43,7 @@ namespace DraroDor.Tests
 				Assert.Equal(new[] { "Update", "Menu" }, app.Do(() => app.Main.Menu.MenuItems.Cast<MenuItem>().Select(m => m.Text).ToArray()));
 				Assert.Equal(0, app.Do(() => ((DraroDorTabControl)App.Field(app.Main, "TabControl")).Index));
 				VerticalTickerControl ticker = (VerticalTickerControl)App.Field(app.Main, "NewsTicker");
-				Assert.StartsWith("Top stories", app.Do(() => ticker.Items.OfType<NewsItem>().First().Title));
+				Assert.StartsWith("Top stories", app.Do(() => App.Lines(ticker).OfType<NewsItem>().First().Title));
 				Assert.True(app.Do(() => ticker.Visible && Bar(app).Visible));
 			}
 		}

@@ -38,7 +38,7 @@ namespace DraroDor.Tests
 
 		private static string[] Texts(App app)
 		{
-			return app.Do(() => Ticker(app).Items.Select(i => i.GetTickerText()).ToArray());
+			return app.Do(() => App.Lines(Ticker(app)).Select(i => i.GetTickerText()).ToArray());
 		}
 
 		// Moves the ticker to the first item that matches and taps it (posted: it may open a form).
@@ -48,7 +48,7 @@ namespace DraroDor.Tests
 			{
 				VerticalTickerControl t = Ticker(app);
 				while (t.MoveLeft(false)) { }
-				while (!which(t.Items[(int)App.Field(t, "currentIndex")]) && t.MoveRight(false)) { }
+				while (!which(App.Lines(t)[(int)App.Field(t, "currentIndex")]) && t.MoveRight(false)) { }
 				t.Action();
 			});
 		}
@@ -92,8 +92,13 @@ namespace DraroDor.Tests
 				app.WaitUpdated();
 				string served = Path.Combine(App.Served, "news", "NewsItemsCache.xml");
 				File.WriteAllText(served, File.ReadAllText(served).Replace(Stories[1], "Spring fair opens downtown"));
+				// A day later the daily content is fetched again.
+				string ads = Path.Combine(App.Served, "ads.xml");
+				File.WriteAllText(ads, File.ReadAllText(ads).Replace("Winter sale", "Spring sale"));
+				ExpressSettings.DailyLastUpdated = DateTime.Today.AddDays(-1);
 				UpdateFromBar(app);
 				app.WaitUpdated();
+				Assert.StartsWith("Spring sale", AdvertisingCache.Instance.Items[0].Text);
 				string[] expected = new[] { Stories[0], "Spring fair opens downtown", Stories[2], Stories[3] };
 				string[] texts = Texts(app);
 				Assert.Equal(string.Format(Strings.InboxMessage, AlertSettings.UnreadItems), texts[0]);
@@ -144,7 +149,7 @@ namespace DraroDor.Tests
 			using (App app = App.Start())
 			{
 				app.WaitUpdated();
-				Assert.IsType<InboxTickerNewsItem>(app.Do(() => Ticker(app).Items[0]));
+				Assert.IsType<InboxTickerNewsItem>(app.Do(() => App.Lines(Ticker(app))[0]));
 
 				string alias = null, shown = null;
 				app.OnForm("ChannelForm", f => { alias = ((ChannelForm)f).Alias; shown = (string)App.Field(f, "shown"); ((ChannelForm)f).menuBack.PerformClick(); });
@@ -266,7 +271,9 @@ namespace DraroDor.Tests
 				app.WaitUpdated();
 				string file = Path.Combine(App.Bin, "cache", "NewsItemsCache.xml");
 				app.Until(() => File.Exists(file) && File.ReadAllText(file).Contains("</NewsItemsCache>"));
+				app.Do(() => AdvertisingCache.Instance.Items[0].Impression());
 				app.Do(() => MobileDevice.NotifyLowMemory());
+				Assert.Equal(1, AdvertisingCache.Instance.Items[0].Impressions);
 				Assert.Null(typeof(CachedContent<NewsItemsCache>).GetField("instance", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null));
 				app.Do(() => App.Call(app.Main, "UpdateNewsTicker"));
 				Assert.True(app.Do(() => Ticker(app).Visible));

@@ -35,10 +35,6 @@ namespace PEXShared.Controls
 			get { return this.items.Count; }
 		}
 
-		internal int SelectedIndex
-		{
-			get { return this.selectedIndex; }
-		}
 
 		public void Clear()
 		{

@@ -41,11 +41,6 @@ namespace PEXShared.Controls
 			get { return Constants.FontBoldHeight + 6; }
 		}
 
-		internal List<ISupportGetTickerText> Items
-		{
-			get { return this.items; }
-		}
-
 		/// <summary>
 		/// Replaces the messages. bReset starts from the first one; otherwise the position is kept
 		/// while it is still inside the new list.

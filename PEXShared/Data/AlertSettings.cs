@@ -3,12 +3,13 @@ using System.Collections.Generic;
 namespace PEXShared.Data
 {
 	/// <summary>
-	/// The Inbox messages. New ones from the server are merged with the stored ones by ID; a
-	/// message already read stays read.
+	/// The Inbox messages. Messages from the server join the stored ones by ID: a message already
+	/// received keeps its stored state, and one the user deleted does not come back.
 	/// </summary>
 	public class AlertSettings : CachedContent<AlertSettings>
 	{
 		public List<AlertItem> Items = new List<AlertItem>();
+		public List<string> ReceivedIDs = new List<string>();
 
 		/// <summary>
 		/// The number of unexpired messages not read yet.
@@ -25,18 +26,20 @@ namespace PEXShared.Data
 
 		protected override void Merge(AlertSettings stored)
 		{
-			foreach (AlertItem old in stored.Items)
+			List<AlertItem> items = stored.Items;
+			foreach (AlertItem served in this.Items)
 			{
-				AlertItem now = this.Items.Find(delegate(AlertItem a) { return a.ID == old.ID; });
-				if (now == null)
+				if (!stored.ReceivedIDs.Contains(served.ID) && !items.Exists(delegate(AlertItem a) { return a.ID == served.ID; }))
 				{
-					this.Items.Add(old);
+					items.Add(served);
 				}
-				else
+				if (!stored.ReceivedIDs.Contains(served.ID))
 				{
-					now.Read |= old.Read;
+					stored.ReceivedIDs.Add(served.ID);
 				}
 			}
+			this.Items = items;
+			this.ReceivedIDs = stored.ReceivedIDs;
 		}
 	}
 }

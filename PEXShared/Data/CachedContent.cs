@@ -62,12 +62,13 @@ namespace PEXShared.Data
 		}
 
 		/// <summary>
-		/// Drops what is held; the next use reloads it from the cache file.
+		/// Saves and drops what is held; the next use reloads it from the cache file.
 		/// </summary>
 		public static void Unload()
 		{
 			lock (sync)
 			{
+				SaveToCache();
 				instance = null;
 			}
 		}

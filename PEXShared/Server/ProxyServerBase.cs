@@ -63,7 +63,7 @@ namespace PEXShared.Server
 		/// <summary>
 		/// Downloads a file, reporting progress in percent. Succeeds only for a whole, non-empty file.
 		/// </summary>
-		public bool Download(string remoteUrl, string localFile, Action<int> progress)
+		public bool Download(string remoteUrl, string localFile)
 		{
 			this.Success = false;
 			try
@@ -81,9 +81,9 @@ namespace PEXShared.Server
 						output.Write(buffer, 0, read);
 						done += read;
 						Utility.ResetSleepTimer();
-						if ((total > 0) && (progress != null))
+						if ((total > 0) && (this.Progress != null))
 						{
-							progress((int)(done * 100 / total));
+							this.Progress((int)(done * 100 / total));
 						}
 					}
 					this.Success = (done > 0) && ((total < 0) || (done == total));

@@ -86,19 +86,18 @@ namespace PEXShared.Server
 		}
 
 		/// <summary>
-		/// Stops the request; it completes unsuccessfully.
+		/// Stops the request; the worker then completes it unsuccessfully.
 		/// </summary>
 		public void CancelRequest()
 		{
 			this.ProxyServer.Cancel();
-			this.context.Post(delegate { this.Complete(); }, null);
 		}
 
 		private void Run()
 		{
 			if (this.type == ProxyTypes.Upgrade)
 			{
-				this.ProxyServer.Download(this.remoteFile, this.LocalFile, this.ShowProgress);
+				this.ProxyServer.Download(this.remoteFile, this.LocalFile);
 			}
 			else
 			{

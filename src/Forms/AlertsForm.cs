@@ -399,8 +399,7 @@ namespace DraroDor.Forms
 
 		private void menuItemDelete_Click( object sender, EventArgs e )
 		{
-			// The deleted item is the one shown in the viewer, which is not always the one selected
-			// in the list (the form may open straight on an alert).
+			// The deleted item is the one the viewer shows.
 			AlertItem ali = this.ctrlAlertsViewer.Item;
 			if (ali == null)
 			{

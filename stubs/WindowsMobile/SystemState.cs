@@ -16,7 +16,7 @@ namespace Microsoft.WindowsMobile.Status
 			get { return true; }
 		}
 
-		// Network interfaces that are up, loopback left out.
+		// Network interfaces that are up, and loopback, which reaches the content server here.
 		public static int ConnectionsNetworkCount
 		{
 			get
@@ -24,7 +24,7 @@ namespace Microsoft.WindowsMobile.Status
 				int count = 0;
 				foreach (NetworkInterface n in NetworkInterface.GetAllNetworkInterfaces())
 				{
-					if (n.OperationalStatus == OperationalStatus.Up && n.NetworkInterfaceType != NetworkInterfaceType.Loopback)
+					if (n.OperationalStatus == OperationalStatus.Up || n.NetworkInterfaceType == NetworkInterfaceType.Loopback)
 					{
 						count++;
 					}

@@ -8,7 +8,8 @@ namespace PEXShared.Server.Supercall
 {
 	/// <summary>
 	/// A batch of requests to the content server (the properties file's serverurl): one GET per
-	/// item; the daily items join when the daily content was last fetched before today.
+	/// item; the daily items join when the daily content was last fetched before today, and the
+	/// ads, call-now and catalog also when their RefreshContent(true) asked for them.
 	/// </summary>
 	public class SupercallProxyServer : ProxyServerBase
 	{
@@ -42,22 +43,23 @@ namespace PEXShared.Server.Supercall
 		/// </summary>
 		public void Process()
 		{
-			if (this.bDaily && (ExpressSettings.DailyLastUpdated < DateTime.Today))
+			bool bDue = this.bDaily && (ExpressSettings.DailyLastUpdated < DateTime.Today);
+			if (bDue)
 			{
 				this.AddOnce(new SupercallCacheItem<AlertSettings>("alerts.xml", true));
-				if (AdvertisingCache.Instance.Refresh)
-				{
-					this.AddOnce(new SupercallCacheItem<AdvertisingCache>("ads.xml", true));
-				}
-				if (CallNowCache.Instance.Refresh)
-				{
-					this.AddOnce(new SupercallCacheItem<CallNowCache>("callnow.xml", true));
-				}
-				if (CatalogSettings.Instance.Refresh)
-				{
-					this.AddOnce(new SupercallCacheItem<CatalogSettings>("catalog.xml", true));
-				}
 				this.AddOnce(new SupercallUpgradeStatus());
+			}
+			if (bDue || AdvertisingCache.Instance.Refresh)
+			{
+				this.AddOnce(new SupercallCacheItem<AdvertisingCache>("ads.xml", true));
+			}
+			if (bDue || CallNowCache.Instance.Refresh)
+			{
+				this.AddOnce(new SupercallCacheItem<CallNowCache>("callnow.xml", true));
+			}
+			if (bDue || CatalogSettings.Instance.Refresh)
+			{
+				this.AddOnce(new SupercallCacheItem<CatalogSettings>("catalog.xml", true));
 			}
 			string server = Configuration.GetProperty("serverurl");
 			bool bAll = true;
