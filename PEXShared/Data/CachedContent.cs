@@ -39,7 +39,7 @@ namespace PEXShared.Data
 
 		internal static string CacheFile
 		{
-			get { return Path.Combine(Path.Combine(Configuration.ProgramFolder, "cache"), typeof(T).Name + ".xml"); }
+			get { return Path.Combine(Configuration.CacheFolder, typeof(T).Name + ".xml"); }
 		}
 
 		private static T ReadFile()

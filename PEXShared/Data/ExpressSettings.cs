@@ -53,7 +53,7 @@ namespace PEXShared.Data
 
 		internal static string UserFile
 		{
-			get { return Path.Combine(Path.Combine(Configuration.ProgramFolder, "cache"), "ExpressSettings.xml"); }
+			get { return Path.Combine(Configuration.CacheFolder, "ExpressSettings.xml"); }
 		}
 
 		private static ExpressSettings Read(string file)

@@ -45,6 +45,14 @@ namespace PEXShared.Miscellaneous
 			get { return AppDomain.CurrentDomain.BaseDirectory; }
 		}
 
+		/// <summary>
+		/// The folder of the saved settings and caches, beside the program.
+		/// </summary>
+		internal static string CacheFolder
+		{
+			get { return Path.Combine(ProgramFolder, "cache"); }
+		}
+
 		internal static void SetScreenSize(int width, int height)
 		{
 			screenWidth = width;

@@ -67,7 +67,7 @@ namespace PEXShared.Miscellaneous
 				{
 					return -1;
 				}
-				Directory.CreateDirectory(Path.Combine(Configuration.ProgramFolder, "cache"));
+				Directory.CreateDirectory(Configuration.CacheFolder);
 			}
 			catch (Exception e)
 			{

@@ -55,7 +55,7 @@ namespace PEXShared.Controls.DataEntry
 		internal static Dictionary<string, string> Load(string fileName)
 		{
 			Dictionary<string, string> read = new Dictionary<string, string>();
-			string file = Path.Combine(Path.Combine(Configuration.ProgramFolder, "cache"), fileName);
+			string file = Path.Combine(Configuration.CacheFolder, fileName);
 			if (File.Exists(file))
 			{
 				try
@@ -78,7 +78,7 @@ namespace PEXShared.Controls.DataEntry
 
 		internal static void Save(string fileName, Dictionary<string, string> data)
 		{
-			string folder = Path.Combine(Configuration.ProgramFolder, "cache");
+			string folder = Configuration.CacheFolder;
 			Directory.CreateDirectory(folder);
 			List<DictionaryEntry> list = new List<DictionaryEntry>();
 			foreach (KeyValuePair<string, string> pair in data)
