@@ -17,9 +17,9 @@ namespace PEXShared.Server.Supercall
 			this.Daily = bDaily;
 		}
 
-		public string Path { get; }
+		public string Path { get; private set; }
 
-		public bool Daily { get; }
+		public bool Daily { get; private set; }
 
 		/// <summary>
 		/// Takes the server's answer into the program's data.
