@@ -10,16 +10,24 @@ namespace PEXShared.Server.Supercall
 		/// The answer received by Process, until ProcessResponse hands it to Receive.
 		/// </summary>
 		internal string Answer;
+		private readonly string path;
+		private readonly bool bDaily;
 
 		protected SupercallItem(string path, bool bDaily)
 		{
-			this.Path = path;
-			this.Daily = bDaily;
+			this.path = path;
+			this.bDaily = bDaily;
 		}
 
-		public string Path { get; private set; }
+		public string Path
+		{
+			get { return this.path; }
+		}
 
-		public bool Daily { get; private set; }
+		public bool Daily
+		{
+			get { return this.bDaily; }
+		}
 
 		/// <summary>
 		/// Takes the server's answer into the program's data.
