@@ -120,6 +120,11 @@ namespace DraroDor.Tests
 				app.OnForm(f => f is Search, f => { Ch(f).textInput.Text = "pizza"; Ch(f).menuFind.PerformClick(); });
 				for (int i = 0; i < 4; i++)
 				{
+					if (i == 3)
+					{
+						// Directions from again in the Maps window of Directions from; Back leads to Maps, then to Sports.
+						app.OnForm(f => f is Maps, f => { seen.Add(App.Field(f, "shown") + ", channel shown " + sportsShown()); Ch(f).textInput.Text = "Pier 1"; Ch(f).menuDirectionsFrom.PerformClick(); Ch(f).menuBack.PerformClick(); });
+					}
 					app.OnForm(f => f is Maps, f => { seen.Add(App.Field(f, "shown") + ", channel shown " + sportsShown()); Ch(f).menuBack.PerformClick(); });
 				}
 				app.OnForm("CatalogForm", f => { seen.Add(f.Text); f.Close(); });
@@ -135,7 +140,7 @@ namespace DraroDor.Tests
 				{
 					"share SPORTS True", "Search: pizza",
 					"1 Main St; 2 Pike St, channel shown False", "1 Main St, 2 Pike St, channel shown False",
-					"to 1 Main St, 2 Pike St, channel shown False", "from 1 Main St, 2 Pike St, channel shown False",
+					"to 1 Main St, 2 Pike St, channel shown False", "from 1 Main St, 2 Pike St, channel shown False", "from Pier 1, channel shown False",
 					"Puzzle Pond", "Ringtones", "alert A1", "updating True, main shown False, channel shown True"
 				}, seen);
 				Assert.Equal(new[] { "This product is not available.", "This message is not available." }, app.Messages);

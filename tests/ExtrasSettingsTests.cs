@@ -125,7 +125,7 @@ namespace DraroDor.Tests
 					product = c.lblName.Text + " " + c.lblPrice.Text;
 					c.Buy();
 					c.Back();
-					product += (c.Product == null) ? "" : "!";
+					product += (c.Product == null && c.Text == "Games") ? "" : "!";
 					c.Back();
 				});
 				Tap(app, 0);
@@ -184,6 +184,7 @@ namespace DraroDor.Tests
 					s.rfChannelOrder.StrFieldValue = "weather,NOPE,NEWS,weather";
 				});
 				Assert.False(app.Do(() => MainScreenTests.Bar(app).Visible));
+				Assert.Equal(app.Do(() => app.Main.ClientSize.Height), app.Do(() => ((Control)App.Field(app.Main, "panel1")).Bottom));
 				Assert.Equal("WEATHER,NEWS,STOCKS,SPORTS,SHOWBIZ,TRAVEL,MAPS,411SRCH", ExpressSettings.ChannelOrder);
 				Assert.Equal(new[] { "Weather", "News", "Money", "Sports", "Showbiz", "Travel", "Maps", "Search" }, Tiles(app));
 
@@ -214,6 +215,7 @@ namespace DraroDor.Tests
 				Assert.Equal(new[] { "Actualizar", "Menú", "Compartir", "Ajustes", "Salir" }, Menu(app));
 				Settings(app, s => Choose(s.rbLanguage, 0));
 				Assert.Equal(new[] { "Update", "Menu", "Share", "Settings", "Exit" }, Menu(app));
+				Assert.Equal("Inbox!", app.Do(() => MainScreenTests.Bar(app).GetItem(2).Text));
 			}
 		}
 

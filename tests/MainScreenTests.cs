@@ -45,6 +45,7 @@ namespace DraroDor.Tests
 				VerticalTickerControl ticker = (VerticalTickerControl)App.Field(app.Main, "NewsTicker");
 				Assert.StartsWith("Top stories", app.Do(() => App.Lines(ticker).OfType<NewsItem>().First().Title));
 				Assert.True(app.Do(() => ticker.Visible && Bar(app).Visible));
+				Assert.True(app.Do(() => ((Control)App.Field(app.Main, "panel1")).Bottom <= Bar(app).Top));
 			}
 		}
 

@@ -120,13 +120,15 @@ namespace DraroDor.Tests
 				Assert.Equal(Strings.MessageSentTo + "(425) 555-0199", app.LastMessage);
 				Assert.StartsWith("To: 4255550199\n\nPat has given you DraroDor", App.Outbox("sms").Last());
 				Run(app, form, form.Close);
+			}
 
-				// Opened again, it edits the number, which the field cache brings back.
-				form = Open(app, "ShareForm", () => app.Click("menuShare"));
-				rc = (RenderedControl)App.Field(form, "rcData");
-				Assert.True(app.Do(() => rc.SelectedNdx == 0 && ((TextBox)App.Field(rc, "editBox")).Visible && ((TextBox)App.Field(rc, "editBox")).Text == "4255550199"));
-				Share(app, form);
-				Assert.Equal(3, App.Outbox("sms").Length);
+			// The field cache keeps what the fields held when the form was left: the cleared
+			// number and the name, also after a restart.
+			using (App app = App.Start(false))
+			{
+				Form form = Open(app, "ShareForm", () => app.Click("menuShare"));
+				Assert.Equal(string.Empty, ((RenderedField)App.Field(form, "rfPhoneNumber")).StrFieldValue);
+				Assert.Equal("Pat", ((RenderedField)App.Field(form, "rfFrom")).StrFieldValue);
 				Run(app, form, form.Close);
 			}
 		}

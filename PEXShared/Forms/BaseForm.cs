@@ -133,16 +133,11 @@ namespace PEXShared.Forms
 		}
 
 		/// <summary>
-		/// Shows the title in the form's title bar and keeps the form's bottom command bar on top
-		/// of the other controls docked there.
+		/// Shows the title in the form's title bar; the command bar stays where the form docked it.
 		/// </summary>
 		protected void InitializeTitleBarCommandBar(TuxedoCommandBar bar, string title)
 		{
 			this.Text = title;
-			if (bar != null)
-			{
-				bar.BringToFront();
-			}
 		}
 
 		protected void SetMainMenu(MainMenu menu)

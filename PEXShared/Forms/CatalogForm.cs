@@ -22,6 +22,7 @@ namespace PEXShared.Forms
 		internal Label lblDescription = new Label();
 		private Panel pnlProduct = new Panel();
 		private MenuItem menuItemBuy;
+		private string strListTitle;
 
 		/// <summary>
 		/// The product on screen, or null while the list shows.
@@ -80,7 +81,7 @@ namespace PEXShared.Forms
 
 			if (category != null)
 			{
-				this.Text = (category.Name != string.Empty) ? category.Name : SharedStrings.AppName;
+				this.strListTitle = (category.Name != string.Empty) ? category.Name : SharedStrings.AppName;
 				ChannelManagement.TrackAction("CATALOG", "OPEN_" + category.ID);
 				this.Items = CatalogSettings.Instance.Items.FindAll(delegate(CatalogItem c) { return c.CategoryID == category.ID; });
 				foreach (CatalogItem item in this.Items)
@@ -96,15 +97,15 @@ namespace PEXShared.Forms
 		}
 
 		/// <summary>
-		/// Shows the product, or the list when product is null.
+		/// Shows the product, or the list with its title when product is null.
 		/// </summary>
 		internal void ShowProduct(CatalogItem product)
 		{
 			this.Product = product;
+			this.Text = (product != null) ? product.Name : this.strListTitle;
 			if (product != null)
 			{
 				ChannelManagement.TrackAction("CATALOG", "OPEN_" + product.ID);
-				this.Text = product.Name;
 				this.lblName.Text = product.Name;
 				this.lblPrice.Text = SharedStrings.Price + ": " + product.Price;
 				this.lblDescription.Text = product.Description;

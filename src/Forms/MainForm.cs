@@ -262,10 +262,10 @@ namespace DraroDor.Forms
                 this.menuItemUpgradeCheck.Text = Strings.UpgradeSoftware;
             }
 
-            HandleUpdateAlerts(AlertSettings.UnreadAlertsExist);
             TabControl_TabItemSelected(null, (int)this.GridType);
             UpdateNewsTicker();
             ShowControls();
+            HandleUpdateAlerts(AlertSettings.UnreadAlertsExist);
         }
         void MobileDevice_Hibernate(object sender, EventArgs e)
         {
@@ -1996,6 +1996,7 @@ namespace DraroDor.Forms
         {
             logger.entering("IProvideCommonService", "DirectionsFrom", location, cc);
             bool bAppShutdown = false;
+            BaseForm OldProvideServiceOwner = ProvideServiceOwner;
             ProvideServiceOwner = owner as BaseForm;
             IMappingServiceForm mForm = CreateObject(FormTypeFromAlias("MAPS")) as IMappingServiceForm;
             if (mForm != null)
@@ -2007,9 +2008,8 @@ namespace DraroDor.Forms
             if (ProvideServiceOwner != null)
             {
                 ProvideServiceOwner.Activate();
-
-                ProvideServiceOwner = null;
             }
+            ProvideServiceOwner = OldProvideServiceOwner;
             logger.exiting("IProvideCommonService", "DirectionsFrom", bAppShutdown);
             return bAppShutdown;
         }
