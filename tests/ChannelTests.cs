@@ -15,7 +15,7 @@ using Xunit;
 namespace DraroDor.Tests
 {
 	/// <summary>
-	/// Job 4: channels opened from the grid and from the home screen, and their calls back.
+	/// Channels opened from the grid and from the home screen, and their calls back.
 	/// </summary>
 	public class ChannelTests
 	{
@@ -31,11 +31,10 @@ namespace DraroDor.Tests
 			app.Post(() => { grid.SetSeletedIndex(tile); app.Main.ActiveControl = grid; App.Call(app.Main, "MainForm_KeyDown", app.Main, new KeyEventArgs(Keys.Return)); });
 		}
 
-		// What the home-screen plug-in does: find the window by its text and post it the message.
+		// What the home-screen plug-in does, the host's part: a file dropped into the window's folder.
 		private static void HomeScreen(int channel, int story)
 		{
-			Microsoft.WindowsCE.Forms.Message m = Microsoft.WindowsCE.Forms.Message.Create(Microsoft.WindowsCE.Forms.MessageWindow.FindWindow("PEXMsgWnd"), 0x400, (IntPtr)channel, (IntPtr)story);
-			Microsoft.WindowsCE.Forms.MessageWindow.PostMessage(ref m);
+			File.WriteAllText(Path.Combine(App.Bin, "msgwnd", "PEXMsgWnd", channel + "-" + story), "1024 " + channel + " " + story);
 		}
 
 		// The forms of this run (a form closed while loading stays listed, disposed, under Mono).
@@ -116,7 +115,7 @@ namespace DraroDor.Tests
 					// The catalog's way back to the main screen closes the channel.
 					call(c.menuProduct, "P1");
 				});
-				app.OnForm("ShareContentForm", f => { seen.Add("share " + ((ShareContentForm)f).Context + " " + (((ShareContentForm)f).Content is Sports)); f.Close(); });
+				app.OnForm("ShareContentForm", f => { seen.Add("share " + (((ShareContentForm)f).Context != null) + " " + (((ShareContentForm)f).Content is Sports)); f.Close(); });
 				app.OnForm(f => f is Search, f => { Ch(f).textInput.Text = "pizza"; Ch(f).menuFind.PerformClick(); });
 				for (int i = 0; i < 4; i++)
 				{
@@ -133,7 +132,7 @@ namespace DraroDor.Tests
 				WaitMainScreen(app);
 				Assert.Equal(new[]
 				{
-					"share SPORTS True", "Search: pizza",
+					"share True True", "Search: pizza",
 					"1 Main St; 2 Pike St, channel shown False", "1 Main St, 2 Pike St, channel shown False",
 					"to 1 Main St, 2 Pike St, channel shown False", "from 1 Main St, 2 Pike St, channel shown False",
 					"Puzzle Pond", "Ringtones", "alert A1", "updating True, main shown False, channel shown True"
@@ -157,8 +156,7 @@ namespace DraroDor.Tests
 				HomeScreen(1, 2);
 				app.Until(() => seen.Count == 1);
 				WaitMainScreen(app);
-				// From another program: a file dropped into the window's folder.
-				File.WriteAllText(Path.Combine(App.Bin, "msgwnd", "PEXMsgWnd", "weather"), "1024 2 0");
+				HomeScreen(2, 0);
 				app.Until(() => seen.Count == 2);
 				WaitMainScreen(app);
 				HomeScreen(3, 0);

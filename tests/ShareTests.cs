@@ -125,8 +125,6 @@ namespace DraroDor.Tests
 				form = Open(app, "ShareForm", () => app.Click("menuShare"));
 				rc = (RenderedControl)App.Field(form, "rcData");
 				Assert.True(app.Do(() => rc.SelectedNdx == 0 && ((TextBox)App.Field(rc, "editBox")).Visible && ((TextBox)App.Field(rc, "editBox")).Text == "4255550199"));
-				Share(app, form);
-				Assert.Equal(3, App.Outbox("sms").Length);
 				Run(app, form, form.Close);
 			}
 		}

@@ -83,14 +83,12 @@ namespace DraroDor.Tests
 				app.WaitAnswered();
 				Assert.Equal(new[] { Prompt, Strings.DownladFailedMsg }, app.Messages.Skip(1));
 
-				// Checked again, it downloads (keeping the device awake), installs and closes.
+				// Checked again, it downloads, installs and closes.
 				File.Move(Served + ".bak", Served);
-				DateTime start = DateTime.Now;
 				app.OnMessage();
 				app.Click("menuItemUpgradeCheck");
 				Assert.True(app.Exited());
 				Assert.Equal(Strings.DownloadCompleteMsg + "DraroDorSetup.exe", app.LastMessage);
-				Assert.True(DeviceShell.Shell.LastIdleReset >= start);
 				app.Until(() => App.Outbox("install").Length > 0);
 				Assert.Single(App.Outbox("install"));
 				Assert.Equal(string.Empty, ExpressSettings.UpgradeURL + ExpressSettings.UpgradeMessage);

@@ -35,7 +35,6 @@ namespace PEXShared.Controls
 			get { return this.items.Count; }
 		}
 
-
 		public void Clear()
 		{
 			this.items.Clear();

@@ -1,12 +1,9 @@
-using System.Collections.Generic;
-
 namespace PEXShared.Data
 {
 	/// <summary>
-	/// The call-now entries.
+	/// The call-now entries, fetched with the daily content: when they last arrived.
 	/// </summary>
 	public class CallNowCache : CachedContent<CallNowCache>
 	{
-		public List<CallNowItem> Items = new List<CallNowItem>();
 	}
 }

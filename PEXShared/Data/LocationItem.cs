@@ -1,8 +1,8 @@
 namespace PEXShared.Data
 {
 	/// <summary>
-	/// A weather location and its forecast. Multiple: a place with a multi-day forecast;
-	/// Single: a one-line current report.
+	/// A weather location. Multiple: a place with a multi-day forecast; Single: a one-line
+	/// current report.
 	/// </summary>
 	public class LocationItem
 	{
@@ -10,6 +10,5 @@ namespace PEXShared.Data
 
 		public string LocationDesc = string.Empty;
 		public LocationTypeEnum LocType;
-		public string Forecast = string.Empty;
 	}
 }

@@ -1,15 +1,12 @@
-using System.Collections.Generic;
 using PEXShared.Server.Supercall;
 
 namespace PEXShared.Data
 {
 	/// <summary>
-	/// The showbiz channel's stories.
+	/// The showbiz channel's content: when it last arrived.
 	/// </summary>
 	public class ShowbizSettings : CachedContent<ShowbizSettings>
 	{
-		public List<NewsItem> Stories = new List<NewsItem>();
-
 		public void UpdateAll(SupercallProxyServer ps)
 		{
 			ps.Items.Add(new SupercallCacheItem<ShowbizSettings>("showbiz.xml", false));

@@ -1,15 +1,12 @@
-using System.Collections.Generic;
 using PEXShared.Server.Supercall;
 
 namespace PEXShared.Data
 {
 	/// <summary>
-	/// The sports channel's leagues; their scores are kept in SportsCache.
+	/// The sports channel's content: when it last arrived; the scores' is SportsCache.
 	/// </summary>
 	public class SportsSettings : CachedContent<SportsSettings>
 	{
-		public List<CategoryItem> Leagues = new List<CategoryItem>();
-
 		/// <summary>
 		/// Queues the leagues and the scores on the supercall.
 		/// </summary>

@@ -1,16 +1,11 @@
 namespace PEXShared.Data
 {
 	/// <summary>
-	/// A stock quote: its symbol and its price text.
+	/// A stock: its symbol.
 	/// </summary>
 	public class StockItem
 	{
 		public string Symbol = string.Empty;
-		public string Price = string.Empty;
-
-		public StockItem()
-		{
-		}
 
 		public StockItem(string symbol)
 		{

@@ -22,12 +22,6 @@ namespace PEXShared.Handler_Support
 			this.selectedIndex = 0;
 		}
 
-		/// <summary>The selected item, or null when the list is empty.</summary>
-		public object GetSelectedItem()
-		{
-			return this.selectedIndex >= 0 && this.selectedIndex < this._Items.Count ? this._Items[this.selectedIndex] : null;
-		}
-
 		/// <summary>Draws row ndx into rc; the base draws the item's ToString().</summary>
 		protected virtual void OnDrawItem(Graphics g, Rectangle rc, int ndx, int OrigNdx)
 		{

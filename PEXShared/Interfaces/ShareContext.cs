@@ -1,20 +1,12 @@
 namespace PEXShared.Interfaces
 {
 	/// <summary>
-	/// Where shared content comes from: the channel alias that shares it.
+	/// Where shared content comes from; a channel makes it with its alias, which nothing reads.
 	/// </summary>
 	public class ShareContext
 	{
-		public string Alias;
-
 		public ShareContext(string alias)
 		{
-			this.Alias = alias;
-		}
-
-		public override string ToString()
-		{
-			return this.Alias;
 		}
 	}
 }

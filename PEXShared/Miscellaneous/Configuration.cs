@@ -20,7 +20,7 @@ namespace PEXShared.Miscellaneous
 		public static bool IsAppActive { get; set; }
 
 		/// <summary>
-		/// The Moto Q quirks apply to its 320x240 landscape screen.
+		/// The quirks of a handset with a 320x240 landscape screen apply.
 		/// </summary>
 		public static bool UseMotoQLogic
 		{

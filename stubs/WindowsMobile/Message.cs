@@ -4,7 +4,7 @@ using System;
 namespace Microsoft.WindowsCE.Forms
 {
 	/// <summary>
-	/// A window message: target window, message number, two parameters and the result the window gives back.
+	/// A window message: target window, message number and two parameters.
 	/// </summary>
 	public struct Message
 	{
@@ -12,7 +12,6 @@ namespace Microsoft.WindowsCE.Forms
 		public int Msg { get; set; }
 		public IntPtr WParam { get; set; }
 		public IntPtr LParam { get; set; }
-		public IntPtr Result { get; set; }
 
 		public static Message Create(IntPtr hWnd, int msg, IntPtr wparam, IntPtr lparam)
 		{

@@ -7,7 +7,7 @@ using System.Threading;
 namespace Microsoft.WindowsCE.Forms
 {
 	/// <summary>
-	/// A window without a screen that receives messages in WndProc; other programs find it by its text.
+	/// A window without a screen that receives messages in WndProc; other programs reach it by its text.
 	/// </summary>
 	public class MessageWindow
 	{
@@ -29,7 +29,7 @@ namespace Microsoft.WindowsCE.Forms
 			}
 		}
 
-		// The newest window with a text is the one FindWindow returns and the one watching its folder.
+		// The newest window with a text is the one watching its folder.
 		public string Text
 		{
 			get { return this.text; }
@@ -61,23 +61,7 @@ namespace Microsoft.WindowsCE.Forms
 
 		protected virtual void WndProc(ref Message m)
 		{
-			// Default handling of a message nobody handled: result 0.
-			m.Result = IntPtr.Zero;
-		}
-
-		public static IntPtr FindWindow(string text)
-		{
-			lock (windows)
-			{
-				for (int i = windows.Count - 1; i >= 0; i--)
-				{
-					if (windows[i].text == text)
-					{
-						return windows[i].hwnd;
-					}
-				}
-			}
-			return IntPtr.Zero;
+			// A message nobody handled needs nothing more.
 		}
 
 		public static void PostMessage(ref Message m)

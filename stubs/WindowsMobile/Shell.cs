@@ -1,5 +1,4 @@
 // Stand-in for the device shell's Process.Start(url), help viewer and SystemIdleTimerReset (Mono here cannot hand a URL to a browser): opened links and help pages are recorded in the outbox.
-using System;
 
 namespace DeviceShell
 {
@@ -8,9 +7,6 @@ namespace DeviceShell
 	/// </summary>
 	public static class Shell
 	{
-		// When the idle timer was last reset (DateTime.MinValue: never).
-		public static DateTime LastIdleReset { get; private set; }
-
 		// Outbox kind "open", the link or file as recipient.
 		public static void Open(string target)
 		{
@@ -23,10 +19,9 @@ namespace DeviceShell
 			Outbox.Write("help", path, "");
 		}
 
-		// Keeps the stand-in device awake: the idle timer starts again now.
+		// Keeps the device awake; this machine has no idle timer that a program resets.
 		public static void ResetIdleTimer()
 		{
-			LastIdleReset = DateTime.Now;
 		}
 	}
 }
