@@ -60,6 +60,8 @@ namespace DraroDor.Tests
 			using (App app = App.Start())
 			{
 				app.WaitUpdated();
+				// A channel in the order that is not registered leaves no tile.
+				app.Do(() => { ExpressSettings.ChannelOrder = "GONE," + ExpressSettings.ChannelOrder; App.Call(app.Main, "TabControl_TabItemSelected", null, 0); });
 				string seen = null;
 				app.OnForm("ChannelForm", f => { seen = Ch(f).labelHeading.Text + "|" + app.Main.Visible; Ch(f).menuBack.PerformClick(); });
 				Open(app, 1);

@@ -166,6 +166,19 @@ namespace DraroDor.Tests
 					App.Call(viewer, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, urls[0].rc.X + 3, urls[0].rc.Y + 3, 0));
 					Press(f, "Back");
 					Assert.Equal(AlertsForm.ViewTypes.Alerts, f.ViewType);
+					// A long alert paged down twice: Right and Left scroll to the link off screen.
+					string page = new string('\n', viewer.ClientSize.Height / Constants.FontNormalHeight);
+					AlertSettings.Instance.Items.Find(a => a.ID == "A3").Body = "http://x/1" + page + page + "\n\nhttp://x/2" + page + page + "http://x/3" + page + page;
+					Open(f, "A3");
+					int[] seen = new[] { Keys.Down, Keys.Down, Keys.Right, Keys.Left }.Select(key =>
+					{
+						Key(f, key);
+						viewer.Refresh();
+						int active = (int)App.Field(viewer, "ActiveUrlIndex");
+						return active >= 0 && viewer.ClientRectangle.Contains(urls[active].rc) ? active : -1;
+					}).ToArray();
+					Assert.Equal(new[] { -1, 1, 2, 1 }, seen);
+					Press(f, "Back");
 					Press(f, "DraroDor");
 				});
 				// Opened from the ticker's inbox notice.

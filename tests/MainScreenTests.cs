@@ -1,3 +1,4 @@
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -46,6 +47,17 @@ namespace DraroDor.Tests
 				Assert.StartsWith("Top stories", app.Do(() => App.Lines(ticker).OfType<NewsItem>().First().Title));
 				Assert.True(app.Do(() => ticker.Visible && Bar(app).Visible));
 				Assert.True(app.Do(() => ((Control)App.Field(app.Main, "panel1")).Bottom <= Bar(app).Top));
+				// Each tile's frame has its top-left corner as well as its top-right one.
+				Assert.True(app.Do(() =>
+				{
+					using (Bitmap b = new Bitmap(Grid(app).Width, Grid(app).Height))
+					using (Graphics g = Graphics.FromImage(b))
+					{
+						App.Call(Grid(app), "OnPaint", new PaintEventArgs(g, Grid(app).ClientRectangle));
+						Rectangle selected = (Rectangle)App.Field(Grid(app), "rcSelectedTile");
+						return Grid(app).GridItems.Where(i => !i.RcTile.IntersectsWith(selected)).All(i => b.GetPixel(i.RcTile.Left, i.RcTile.Top).ToArgb() == b.GetPixel(i.RcTile.Right - 1, i.RcTile.Top).ToArgb());
+					}
+				}));
 			}
 		}
 

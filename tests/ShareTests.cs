@@ -64,9 +64,9 @@ namespace DraroDor.Tests
 		/// <summary>
 		/// The contact picker's row (one per contact and phone or e-mail property), with OK.
 		/// </summary>
-		private static void PickContact(App app, int row)
+		private static void PickContact(App app, int row, string title = null)
 		{
-			app.OnForm(f => f.Text == Strings.SelectContact, f =>
+			app.OnForm(f => f.Text == (title ?? Strings.SelectContact), f =>
 			{
 				f.Controls.OfType<ListBox>().Single().SelectedIndex = row;
 				f.Controls.OfType<Button>().First(b => b.Text == "OK").PerformClick();
@@ -176,14 +176,14 @@ namespace DraroDor.Tests
 					app.WaitUpdated();
 					Form channel = OpenChannel(app);
 					Form form = ShareFrom(app, channel);
-					Press(app, form, Keys.Up, Keys.Return, Keys.Down, Keys.Return);
-					Type(app, form, "rcControls", "sam@example.com");
-					Press(app, form, Keys.Down, Keys.Down, Keys.Down, Keys.Return);
+					// The picker offers each contact's e-mail addresses.
+					PickContact(app, 2, SharedStrings.SelectRecipient);
+					Press(app, form, Keys.Up, Keys.Return, Keys.Down, Keys.Down, Keys.Return, Keys.Down, Keys.Down, Keys.Return);
 					Type(app, form, "rcControls", "Enjoy");
 					app.OnForm("OutlookAccountsForm", f => { ((ListBox)App.Field(f, "lbAccounts")).SelectedItem = "Work"; ((Button)App.Field(f, "btnOK")).PerformClick(); });
 					Share(app, form);
-					Assert.Equal(Strings.MessageSentTo + "sam@example.com", app.LastMessage);
-					Assert.Equal("To: sam@example.com\n\nFrom: Work\nSubject: DraroDor NEWS\n\nA Friend thinks you would like this from DraroDor NEWS: \nEnjoy\n\n\n", App.Outbox("email").Single());
+					Assert.Equal(Strings.MessageSentTo + "casey.work@example.com", app.LastMessage);
+					Assert.Equal("To: casey.work@example.com\n\nFrom: Work\nSubject: DraroDor NEWS\n\nA Friend thinks you would like this from DraroDor NEWS: \nEnjoy\n\n\n", App.Outbox("email").Single());
 					Assert.False(app.Do(() => form.Visible));
 
 					// E-mail mode is remembered; with no account nothing is sent, with one it is used.

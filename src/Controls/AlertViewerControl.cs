@@ -229,7 +229,7 @@ namespace DraroDor.Controls
             {
                 ActiveUrlIndex = -1;
 
-                if  (this.AutoScrollPosition.Y > savAutoScrollPos)
+                if  (this.AutoScrollPosition.Y < savAutoScrollPos)
                 {
                     // scrolling down, use last URL on the screen
                     for (int i = Urls.Count - 1; i >= 0; i--)
@@ -356,7 +356,7 @@ namespace DraroDor.Controls
                 --ActiveUrlIndex;
                 if (!this.ClientRectangle.Contains(Urls[ActiveUrlIndex].rc))
                 {
-                    this.AutoScrollPosition = new Point(this.AutoScrollPosition.X, Urls[ActiveUrlIndex].rc.Y);
+                    this.AutoScrollPosition = new Point(this.AutoScrollPosition.X, Urls[ActiveUrlIndex].rc.Y - this.AutoScrollPosition.Y);
                 }
                 else
                 {
@@ -383,7 +383,7 @@ namespace DraroDor.Controls
                 ++ActiveUrlIndex;
                 if (!this.ClientRectangle.Contains(Urls[ActiveUrlIndex].rc))
                 {
-                    this.AutoScrollPosition = new Point(this.AutoScrollPosition.X, Urls[ActiveUrlIndex].rc.Y);
+                    this.AutoScrollPosition = new Point(this.AutoScrollPosition.X, Urls[ActiveUrlIndex].rc.Y - this.AutoScrollPosition.Y);
                 }
                 else
                 {

@@ -157,7 +157,7 @@ namespace DraroDor.Controls
                 for (int ndx = 0; ndx < GridItems.Count; ndx++)
                 {
                     TuxedoCommandBarItem s = (TuxedoCommandBarItem)GridItems[ndx];
-                    if (s.RcTile.Contains(e.X, e.Y))
+                    if (s != null && s.RcTile.Contains(e.X, e.Y))
                     {
                         SelectedNdx = ndx;
                         ControlHasFocus = true;
@@ -512,7 +512,6 @@ namespace DraroDor.Controls
                 g.DrawImage(bmpE, rcTile.Right - bmpE.Width, y);
             }
             // draw corners
-            if (selected)
             {
                 g.DrawImage(bmpNW, rcTile.Left, rcTile.Top);
             }

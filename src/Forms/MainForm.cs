@@ -904,8 +904,9 @@ namespace DraroDor.Forms
                             if (rp != null)
                             {
                                 Grid.GridItems.Add(
-                                    new TuxedoCommandBarItem(rp.Shortdesc, iPos++, this, rp.Longdesc1, rp.Longdesc2, rp.LargeImage, rp.SmallImage));
+                                    new TuxedoCommandBarItem(rp.Shortdesc, iPos, this, rp.Longdesc1, rp.Longdesc2, rp.LargeImage, rp.SmallImage));
                             }
+                            iPos++;
                         }
                     }
                     break;
@@ -1902,6 +1903,7 @@ namespace DraroDor.Forms
             form.Content = content;
             form.Context = context;
             form.ShowDialog();
+            form.Dispose();
         }
         public bool Search(object owner, out string result)
         {

@@ -320,8 +320,8 @@ namespace DraroDor.Forms
                     contactDialog.Title = SharedStrings.SelectRecipient;
                     contactDialog.RequiredProperties = new ContactProperty[] 
                     {
-                        ContactProperty.Email1Address |
-                        ContactProperty.Email2Address |
+                        ContactProperty.Email1Address,
+                        ContactProperty.Email2Address,
                         ContactProperty.Email3Address
                     };
 
@@ -347,8 +347,8 @@ namespace DraroDor.Forms
                     contactDialog.Title = Data.Strings.SelectContact;
                     contactDialog.RequiredProperties = new ContactProperty[] 
                     {
-                        ContactProperty.HomeTelephoneNumber	|
-                        ContactProperty.MobileTelephoneNumber |
+                        ContactProperty.HomeTelephoneNumber,
+                        ContactProperty.MobileTelephoneNumber,
                         ContactProperty.BusinessTelephoneNumber
                     };
 

@@ -216,8 +216,8 @@ namespace DraroDor.Forms
 			contactDialog.Title = Data.Strings.SelectContact;
 			contactDialog.RequiredProperties = new ContactProperty[] 
 				{
-					ContactProperty.HomeTelephoneNumber	|
-					ContactProperty.MobileTelephoneNumber |
+					ContactProperty.HomeTelephoneNumber,
+					ContactProperty.MobileTelephoneNumber,
 					ContactProperty.BusinessTelephoneNumber
 				};
 			

@@ -53,6 +53,7 @@ namespace DraroDor.Handler_Support
             {
                 g.DrawString(item.Title, font, TextBrush, rcText, sf);
             }
+            sf.Dispose();
             g.DrawLine(Constants.SeparatorLinePen, 0, rc.Bottom - 1, rc.Right, rc.Bottom - 1);
         }
     }

@@ -24,18 +24,25 @@ namespace DraroDor.Upgrades
             System.Net.WebRequest wreq = System.Net.WebRequest.Create(Url);
             System.Net.WebResponse wr = wreq.GetResponse();
             FileStream fsout = File.Create(localFilePathNm);
-            Byte[] b = new Byte[20480];
-
-            Utility.ResetSleepTimer();
-            int read = wr.GetResponseStream().Read(b, 0, 20480);
-            while (read > 0)
+            try
             {
-                fsout.Write(b, 0, read);
-                fsout.Flush();
+                Byte[] b = new Byte[20480];
+
                 Utility.ResetSleepTimer();
-                read = wr.GetResponseStream().Read(b, 0, 20480);
+                int read = wr.GetResponseStream().Read(b, 0, 20480);
+                while (read > 0)
+                {
+                    fsout.Write(b, 0, read);
+                    fsout.Flush();
+                    Utility.ResetSleepTimer();
+                    read = wr.GetResponseStream().Read(b, 0, 20480);
+                }
             }
-            fsout.Close();
+            finally
+            {
+                fsout.Close();
+                wr.Close();
+            }
             return localFilePathNm;
         }
 

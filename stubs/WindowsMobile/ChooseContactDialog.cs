@@ -18,12 +18,6 @@ namespace Microsoft.WindowsMobile.Forms
 
 		public DialogResult ShowDialog()
 		{
-			ContactProperty required = 0;
-			foreach (ContactProperty p in this.RequiredProperties ?? new ContactProperty[0])
-			{
-				required |= p;
-			}
-
 			List<Contact> contacts = new List<Contact>();
 			List<string> values = new List<string>();
 			ListBox list = new ListBox { Dock = DockStyle.Fill };
@@ -32,7 +26,7 @@ namespace Microsoft.WindowsMobile.Forms
 				foreach (ContactProperty p in Enum.GetValues(typeof(ContactProperty)))
 				{
 					string value = (string)typeof(Contact).GetProperty(p.ToString()).GetValue(c, null);
-					if ((required & p) != 0 && value.Length > 0)
+					if (Array.IndexOf(this.RequiredProperties ?? new ContactProperty[0], p) >= 0 && value.Length > 0)
 					{
 						contacts.Add(c);
 						values.Add(value);
