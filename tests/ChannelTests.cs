@@ -28,7 +28,7 @@ namespace DraroDor.Tests
 		private static void Open(App app, int tile)
 		{
 			TuxedoGrid grid = MainScreenTests.Grid(app);
-			app.Post(() => { grid.SetSeletedIndex(tile); app.Main.ActiveControl = grid; App.Call(app.Main, "MainForm_KeyDown", app.Main, new KeyEventArgs(Keys.Return)); });
+			app.Post(() => { grid.SetSelectedIndex(tile); app.Main.ActiveControl = grid; App.Call(app.Main, "MainForm_KeyDown", app.Main, new KeyEventArgs(Keys.Return)); });
 		}
 
 		// What the home-screen plug-in does, the host's part: a file dropped into the window's folder.

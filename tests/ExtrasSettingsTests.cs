@@ -59,7 +59,7 @@ namespace DraroDor.Tests
 		/// </summary>
 		private static void Tap(App app, int tile)
 		{
-			Run(app, () => { MainScreenTests.Grid(app).SetSeletedIndex(tile); MainScreenTests.Grid(app).Action(); });
+			Run(app, () => { MainScreenTests.Grid(app).SetSelectedIndex(tile); MainScreenTests.Grid(app).Action(); });
 		}
 
 		private static void Click(App app, string menuItem)

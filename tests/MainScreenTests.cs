@@ -116,13 +116,13 @@ namespace DraroDor.Tests
 		{
 			TuxedoGrid grid = new TuxedoGrid();
 			for (int i = 0; i < 8; i++) grid.GridItems.Add(new TuxedoCommandBarItem("t" + i, i));
-			grid.SetSeletedIndex(6);
+			grid.SetSelectedIndex(6);
 			Assert.False(grid.MoveDown());
-			grid.SetSeletedIndex(4);
+			grid.SetSelectedIndex(4);
 			Assert.True(grid.MoveDown());
 			Assert.Equal(7, grid.GetSelectedIndex());
 			Assert.False(grid.MoveRight(false));
-			grid.SetSeletedIndex(3);
+			grid.SetSelectedIndex(3);
 			Assert.False(grid.MoveLeft(false));
 			Assert.True(grid.MoveLeft(true));
 			Assert.Equal(2, grid.GetSelectedIndex());

@@ -81,7 +81,7 @@ namespace DraroDor.Tests
 				app.OnMessage();
 				app.Click("menuItemUpgradeCheck");
 				app.WaitAnswered();
-				Assert.Equal(new[] { Prompt, Strings.DownladFailedMsg }, app.Messages.Skip(1));
+				Assert.Equal(new[] { Prompt, Strings.DownloadFailedMsg }, app.Messages.Skip(1));
 
 				// Checked again, it downloads, installs and closes.
 				File.Move(Served + ".bak", Served);

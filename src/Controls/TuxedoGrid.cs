@@ -77,10 +77,10 @@ namespace DraroDor.Controls
         /// </summary>
         public void Initialize()
         {
-            SetSeletedIndex(0);
+            SetSelectedIndex(0);
             GridItems.Clear();
         }
-        public void SetSeletedIndex(int ndx)
+        public void SetSelectedIndex(int ndx)
         {
             SelectedNdx = ndx;
         }
@@ -92,7 +92,7 @@ namespace DraroDor.Controls
 
         public void SetSelectedIndexToStart()
         {
-            SetSeletedIndex(0);
+            SetSelectedIndex(0);
             Invalidate();
         }
 
@@ -102,7 +102,7 @@ namespace DraroDor.Controls
         /// </summary>
         public void SetSelectedIndexToEnd()
         {
-            SetSeletedIndex(GridItems.Count - 1);
+            SetSelectedIndex(GridItems.Count - 1);
             Invalidate();
         }
 

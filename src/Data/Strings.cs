@@ -112,7 +112,7 @@ namespace DraroDor.Data
 			get { return Instance.GetString("S14"); }
 		}
 
-		public static string DownladFailedMsg
+		public static string DownloadFailedMsg
 		{
 			get { return Instance.GetString("S15"); }
 		}

@@ -829,7 +829,7 @@ namespace DraroDor.Forms
                     System.Drawing.Color.Black, false, item.Icon, item.Icon));
             }
 
-            Grid.SetSeletedIndex(selectedIndex);
+            Grid.SetSelectedIndex(selectedIndex);
             Grid.Invalidate();
         }
         private void NewsTicker_EventTickerClicked(object sender, object key)
@@ -1715,7 +1715,7 @@ namespace DraroDor.Forms
             }
             else
             {
-                MessageBox.Show(Strings.DownladFailedMsg);
+                MessageBox.Show(Strings.DownloadFailedMsg);
             }
 
             if (bQuitApp) { base.Close(); }
