@@ -124,7 +124,7 @@ namespace DraroDor.Tests
 
 		private void Inbox(App app)
 		{
-			Begin(app, () => ((MenuItem)App.Field(app.Main, "menuItemBlog")).PerformClick());
+			Begin(app, () => ((MenuItem)App.Field(app.Main, "menuItemInbox")).PerformClick());
 			End(app);
 		}
 
@@ -188,7 +188,7 @@ namespace DraroDor.Tests
 				Begin(app, () => { while (ticker.MoveLeft(false)) { } ticker.Action(); });
 				End(app);
 				Assert.Equal("Inbox", Bar(app)[2]);
-				Assert.Equal("Inbox", app.Do(() => ((MenuItem)App.Field(app.Main, "menuItemBlog")).Text));
+				Assert.Equal("Inbox", app.Do(() => ((MenuItem)App.Field(app.Main, "menuItemInbox")).Text));
 				Assert.True(AlertSettings.Instance.Items.Single(a => a.ID == "A2").Read);
 				Assert.True(Ink(unread) > Ink(read));
 				Assert.Equal(new[] { "To: http://example.com/roads\n\n", "To: http://example.com/storm\n\n" }, App.Outbox("open"));

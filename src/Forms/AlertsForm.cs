@@ -38,7 +38,7 @@ namespace DraroDor.Forms
 		private System.ComponentModel.IContainer components;
 		private System.Windows.Forms.MainMenu mainMenu;
 		private System.Windows.Forms.MenuItem menuItemUpdate;
-		private System.Windows.Forms.MenuItem menuItem2;
+		private System.Windows.Forms.MenuItem menuItemMenu;
 		private System.Windows.Forms.MenuItem menuItemAbout;
 		private System.Windows.Forms.MenuItem menuItemDraroDor;
 		private System.Windows.Forms.MenuItem menuItemSettings;
@@ -46,15 +46,15 @@ namespace DraroDor.Forms
 		private PEXShared.Controls.RenderedListControl rlAlerts;
 		private System.Windows.Forms.MainMenu alertsMenu;
 		private System.Windows.Forms.MenuItem menuItemBack;
-		private System.Windows.Forms.MenuItem menuItem3;
+		private System.Windows.Forms.MenuItem menuItemAlertMenu;
 		private System.Windows.Forms.MenuItem menuItemDelete;
-		private System.Windows.Forms.MenuItem menuItem5;
+		private System.Windows.Forms.MenuItem menuDeleteSeparator;
 		private System.Windows.Forms.MenuItem menuItemDraroDor1;
 		private System.Windows.Forms.MenuItem menuItemSettings1;
 		private System.Windows.Forms.MenuItem menuItemAbout1;
 		private PEXShared.Controls.TuxedoCommandBar CommandBar;
 		private System.Windows.Forms.MenuItem menuItemViewChannel;
-		private System.Windows.Forms.MenuItem menuItem6;
+		private System.Windows.Forms.MenuItem menuActionSeparator;
 		private System.Windows.Forms.MenuItem menuItemViewProduct;
 		private System.Windows.Forms.MenuItem menuItemHelp;
 		private System.Windows.Forms.MenuItem menuItemDial;
@@ -98,13 +98,13 @@ namespace DraroDor.Forms
 		private void LocalizeForm()
 		{
 			this.menuItemUpdate.Text = SharedStrings.Update;
-			this.menuItem2.Text = SharedStrings.Menu;
+			this.menuItemMenu.Text = SharedStrings.Menu;
 			this.menuItemDraroDor.Text = SharedStrings.DraroDor;
 			this.menuItemSettings.Text = SharedStrings.ExpressSettings;
 			this.menuItemAbout.Text = SharedStrings.AboutExpress;
 			this.menuItemHelp.Text = SharedStrings.Help;
 			this.menuItemBack.Text = SharedStrings.Back;
-			this.menuItem3.Text = SharedStrings.Menu;
+			this.menuItemAlertMenu.Text = SharedStrings.Menu;
 			this.menuItemViewProduct.Text = Data.Strings.ViewProduct;
 			this.menuItemViewChannel.Text = Data.Strings.ViewChannel;
 			this.menuItemDial.Text = SharedStrings.Dial;
@@ -468,7 +468,7 @@ namespace DraroDor.Forms
 					this.SetMainMenu( this.alertsMenu );
 					// The alert menu is rebuilt each time so it holds only the action that fits
 					// this alert's URL type.
-					this.menuItem3.MenuItems.Clear();
+					this.menuItemAlertMenu.MenuItems.Clear();
 					if (this.ctrlAlertsViewer.Item.UrlType == AlertItem.AlertUrlType.Single)
 					{
 						// For the Single and Channel types, the action is offered only when the
@@ -478,8 +478,8 @@ namespace DraroDor.Forms
 							this.CommandBar.AddItem(new TuxedoCommandBarItem(this.ctrlAlertsViewer.Item.UrlLabel, CMDBAR_VIEWPRODUCT));
 
 							this.menuItemViewProduct.Text = this.ctrlAlertsViewer.Item.UrlLabel;
-							this.menuItem3.MenuItems.Add(this.menuItemViewProduct);
-							this.menuItem3.MenuItems.Add(this.menuItem6);
+							this.menuItemAlertMenu.MenuItems.Add(this.menuItemViewProduct);
+							this.menuItemAlertMenu.MenuItems.Add(this.menuActionSeparator);
 						}
 					}
 					else if (this.ctrlAlertsViewer.Item.UrlType == AlertItem.AlertUrlType.Channel)
@@ -489,8 +489,8 @@ namespace DraroDor.Forms
 							this.CommandBar.AddItem(new TuxedoCommandBarItem(this.ctrlAlertsViewer.Item.UrlLabel, CMDBAR_VIEWCHANNEL));
 
 							this.menuItemViewChannel.Text = this.ctrlAlertsViewer.Item.UrlLabel;
-							this.menuItem3.MenuItems.Add(this.menuItemViewChannel);
-							this.menuItem3.MenuItems.Add(this.menuItem6);
+							this.menuItemAlertMenu.MenuItems.Add(this.menuItemViewChannel);
+							this.menuItemAlertMenu.MenuItems.Add(this.menuActionSeparator);
 						}
 					}
 					else if (this.ctrlAlertsViewer.Item.UrlType == AlertItem.AlertUrlType.Phone)
@@ -498,25 +498,25 @@ namespace DraroDor.Forms
 						this.CommandBar.AddItem(new TuxedoCommandBarItem(this.ctrlAlertsViewer.Item.UrlLabel, CMDBAR_DIAL));
 
 						this.menuItemDial.Text = this.ctrlAlertsViewer.Item.UrlLabel;
-						this.menuItem3.MenuItems.Add(this.menuItemDial);
-						this.menuItem3.MenuItems.Add(this.menuItem6);
+						this.menuItemAlertMenu.MenuItems.Add(this.menuItemDial);
+						this.menuItemAlertMenu.MenuItems.Add(this.menuActionSeparator);
 					}
 					else if (this.ctrlAlertsViewer.Item.UrlType == AlertItem.AlertUrlType.URL)
 					{
 						this.CommandBar.AddItem(new TuxedoCommandBarItem(this.ctrlAlertsViewer.Item.UrlLabel, CMDBAR_URL));
 
 						this.menuItemURL.Text = this.ctrlAlertsViewer.Item.UrlLabel;
-						this.menuItem3.MenuItems.Add(this.menuItemURL);
-						this.menuItem3.MenuItems.Add(this.menuItem6);
+						this.menuItemAlertMenu.MenuItems.Add(this.menuItemURL);
+						this.menuItemAlertMenu.MenuItems.Add(this.menuActionSeparator);
 					}
 					this.CommandBar.AddItem(new TuxedoCommandBarItem(SharedStrings.Back, CMDBAR_BACK));					
 					this.CommandBar.AddItem(new TuxedoCommandBarItem(SharedStrings.Delete, CMDBAR_DELETE));
 					this.CommandBar.Visible = ExpressSettings.ShowToolbar;
-					this.menuItem3.MenuItems.Add(this.menuItemDelete);
-					this.menuItem3.MenuItems.Add(this.menuItem5);
-					this.menuItem3.MenuItems.Add(this.menuItemDraroDor1);
-					this.menuItem3.MenuItems.Add(this.menuItemSettings1);
-					this.menuItem3.MenuItems.Add(this.menuItemAbout1);
+					this.menuItemAlertMenu.MenuItems.Add(this.menuItemDelete);
+					this.menuItemAlertMenu.MenuItems.Add(this.menuDeleteSeparator);
+					this.menuItemAlertMenu.MenuItems.Add(this.menuItemDraroDor1);
+					this.menuItemAlertMenu.MenuItems.Add(this.menuItemSettings1);
+					this.menuItemAlertMenu.MenuItems.Add(this.menuItemAbout1);
 					this.ActiveControl = this.ctrlAlertsViewer;
 					this.ctrlAlertsViewer.Visible = true;
 					break;
@@ -607,7 +607,7 @@ namespace DraroDor.Forms
 		{
 			this.mainMenu = new System.Windows.Forms.MainMenu();
 			this.menuItemUpdate = new System.Windows.Forms.MenuItem();
-			this.menuItem2 = new System.Windows.Forms.MenuItem();
+			this.menuItemMenu = new System.Windows.Forms.MenuItem();
 			this.menuItemDraroDor = new System.Windows.Forms.MenuItem();
 			this.menuItemSettings = new System.Windows.Forms.MenuItem();
 			this.menuItemAbout = new System.Windows.Forms.MenuItem();
@@ -616,14 +616,14 @@ namespace DraroDor.Forms
 			this.rlAlerts = new PEXShared.Controls.RenderedListControl();
 			this.alertsMenu = new System.Windows.Forms.MainMenu();
 			this.menuItemBack = new System.Windows.Forms.MenuItem();
-			this.menuItem3 = new System.Windows.Forms.MenuItem();
+			this.menuItemAlertMenu = new System.Windows.Forms.MenuItem();
 			this.menuItemViewProduct = new System.Windows.Forms.MenuItem();
 			this.menuItemViewChannel = new System.Windows.Forms.MenuItem();
 			this.menuItemDial = new System.Windows.Forms.MenuItem();
 			this.menuItemURL = new System.Windows.Forms.MenuItem();
-			this.menuItem6 = new System.Windows.Forms.MenuItem();
+			this.menuActionSeparator = new System.Windows.Forms.MenuItem();
 			this.menuItemDelete = new System.Windows.Forms.MenuItem();
-			this.menuItem5 = new System.Windows.Forms.MenuItem();
+			this.menuDeleteSeparator = new System.Windows.Forms.MenuItem();
 			this.menuItemDraroDor1 = new System.Windows.Forms.MenuItem();
 			this.menuItemSettings1 = new System.Windows.Forms.MenuItem();
 			this.menuItemAbout1 = new System.Windows.Forms.MenuItem();
@@ -633,20 +633,20 @@ namespace DraroDor.Forms
 			// mainMenu
 			// 
 			this.mainMenu.MenuItems.Add( this.menuItemUpdate );
-			this.mainMenu.MenuItems.Add( this.menuItem2 );
+			this.mainMenu.MenuItems.Add( this.menuItemMenu );
 			// 
 			// menuItemUpdate
 			// 
 			this.menuItemUpdate.Text = "";
 			this.menuItemUpdate.Click += new System.EventHandler( this.menuItemUpdate_Click );
 			// 
-			// menuItem2
+			// menuItemMenu
 			// 
-			this.menuItem2.MenuItems.Add( this.menuItemDraroDor );
-			this.menuItem2.MenuItems.Add( this.menuItemSettings );
-			this.menuItem2.MenuItems.Add( this.menuItemAbout );
-			this.menuItem2.MenuItems.Add( this.menuItemHelp );
-			this.menuItem2.Text = "";
+			this.menuItemMenu.MenuItems.Add( this.menuItemDraroDor );
+			this.menuItemMenu.MenuItems.Add( this.menuItemSettings );
+			this.menuItemMenu.MenuItems.Add( this.menuItemAbout );
+			this.menuItemMenu.MenuItems.Add( this.menuItemHelp );
+			this.menuItemMenu.Text = "";
 			// 
 			// menuItemDraroDor
 			// 
@@ -685,26 +685,26 @@ namespace DraroDor.Forms
 			// alertsMenu
 			// 
 			this.alertsMenu.MenuItems.Add( this.menuItemBack );
-			this.alertsMenu.MenuItems.Add( this.menuItem3 );
+			this.alertsMenu.MenuItems.Add( this.menuItemAlertMenu );
 			// 
 			// menuItemBack
 			// 
 			this.menuItemBack.Text = "";
 			this.menuItemBack.Click += new System.EventHandler( this.menuItemBack_Click );
 			// 
-			// menuItem3
+			// menuItemAlertMenu
 			// 
-			this.menuItem3.MenuItems.Add( this.menuItemViewProduct );
-			this.menuItem3.MenuItems.Add( this.menuItemViewChannel );
-			this.menuItem3.MenuItems.Add( this.menuItemDial );
-			this.menuItem3.MenuItems.Add( this.menuItemURL );
-			this.menuItem3.MenuItems.Add( this.menuItem6 );
-			this.menuItem3.MenuItems.Add( this.menuItemDelete );
-			this.menuItem3.MenuItems.Add( this.menuItem5 );
-			this.menuItem3.MenuItems.Add( this.menuItemDraroDor1 );
-			this.menuItem3.MenuItems.Add( this.menuItemSettings1 );
-			this.menuItem3.MenuItems.Add( this.menuItemAbout1 );
-			this.menuItem3.Text = "";
+			this.menuItemAlertMenu.MenuItems.Add( this.menuItemViewProduct );
+			this.menuItemAlertMenu.MenuItems.Add( this.menuItemViewChannel );
+			this.menuItemAlertMenu.MenuItems.Add( this.menuItemDial );
+			this.menuItemAlertMenu.MenuItems.Add( this.menuItemURL );
+			this.menuItemAlertMenu.MenuItems.Add( this.menuActionSeparator );
+			this.menuItemAlertMenu.MenuItems.Add( this.menuItemDelete );
+			this.menuItemAlertMenu.MenuItems.Add( this.menuDeleteSeparator );
+			this.menuItemAlertMenu.MenuItems.Add( this.menuItemDraroDor1 );
+			this.menuItemAlertMenu.MenuItems.Add( this.menuItemSettings1 );
+			this.menuItemAlertMenu.MenuItems.Add( this.menuItemAbout1 );
+			this.menuItemAlertMenu.Text = "";
 			// 
 			// menuItemViewProduct
 			// 
@@ -726,18 +726,18 @@ namespace DraroDor.Forms
 			this.menuItemURL.Text = "";
 			this.menuItemURL.Click += new System.EventHandler( this.menuItemURL_Click );
 			// 
-			// menuItem6
+			// menuActionSeparator
 			// 
-			this.menuItem6.Text = "-";
+			this.menuActionSeparator.Text = "-";
 			// 
 			// menuItemDelete
 			// 
 			this.menuItemDelete.Text = "";
 			this.menuItemDelete.Click += new System.EventHandler( this.menuItemDelete_Click );
 			// 
-			// menuItem5
+			// menuDeleteSeparator
 			// 
-			this.menuItem5.Text = "-";
+			this.menuDeleteSeparator.Text = "-";
 			// 
 			// menuItemDraroDor1
 			// 

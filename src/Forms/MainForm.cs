@@ -100,9 +100,9 @@ namespace DraroDor.Forms
         private System.Windows.Forms.MenuItem menuItemHelp;
         private System.Windows.Forms.MenuItem menuShare;
         private System.Windows.Forms.MenuItem menuShareSeparator;
-        private System.Windows.Forms.MenuItem menuItem6;
+        private System.Windows.Forms.MenuItem menuExitSeparator;
         private System.Windows.Forms.MenuItem menuExit;
-        private System.Windows.Forms.MenuItem menuItemBlog;
+        private System.Windows.Forms.MenuItem menuItemInbox;
         private System.Windows.Forms.MenuItem menuItemUpgradeCheck;
         private TuxedoCommandBar CommandBar;
         private VerticalTickerControl NewsTicker;
@@ -838,7 +838,7 @@ namespace DraroDor.Forms
             InboxTickerNewsItem dItem = key as InboxTickerNewsItem;
             if (dItem != null)
             {
-                menuItemBlog_Click(this, null);
+                menuItemInbox_Click(this, null);
             }
             else
             {
@@ -993,7 +993,7 @@ namespace DraroDor.Forms
                     this.menuItemHelp_Click(this, new EventArgs());
                     break;
                 case CMD_ALERTS:
-                    this.menuItemBlog_Click(this, null);
+                    this.menuItemInbox_Click(this, null);
                     break;
             }
         }
@@ -1207,9 +1207,9 @@ namespace DraroDor.Forms
 
             ShowDialog(form);
         }
-        private void menuItemBlog_Click(object sender, EventArgs e)
+        private void menuItemInbox_Click(object sender, EventArgs e)
         {
-            logger.log(Level.INFO, "menuItemBlog_Click");
+            logger.log(Level.INFO, "menuItemInbox_Click");
             bool bAlertsExist = AlertSettings.UnreadAlertsExist;
 
             AlertsForm form = new AlertsForm(null);
@@ -1753,13 +1753,13 @@ namespace DraroDor.Forms
                         item.Text = Strings.InboxBANG;
                         item.TextColor = System.Drawing.Color.Red;
                         item.UseTextColor = true;
-                        this.menuItemBlog.Text = Strings.InboxBANG;
+                        this.menuItemInbox.Text = Strings.InboxBANG;
                     }
                     else
                     {
                         item.Text = Strings.Inbox;
                         item.UseTextColor = false;
-                        this.menuItemBlog.Text = Strings.Inbox;
+                        this.menuItemInbox.Text = Strings.Inbox;
                     }
                     CommandBar.Invalidate();
                     break;
@@ -2162,14 +2162,14 @@ namespace DraroDor.Forms
             this.mainMenu1 = new System.Windows.Forms.MainMenu();
             this.menuItemUpdate = new System.Windows.Forms.MenuItem();
             this.menuItemMenu = new System.Windows.Forms.MenuItem();
-            this.menuItemBlog = new System.Windows.Forms.MenuItem();
+            this.menuItemInbox = new System.Windows.Forms.MenuItem();
             this.menuShare = new System.Windows.Forms.MenuItem();
             this.menuItemUpgradeCheck = new System.Windows.Forms.MenuItem();
             this.menuShareSeparator = new System.Windows.Forms.MenuItem();
             this.menuSettings = new System.Windows.Forms.MenuItem();
             this.menuItemAbout = new System.Windows.Forms.MenuItem();
             this.menuItemHelp = new System.Windows.Forms.MenuItem();
-            this.menuItem6 = new System.Windows.Forms.MenuItem();
+            this.menuExitSeparator = new System.Windows.Forms.MenuItem();
             this.menuExit = new System.Windows.Forms.MenuItem();
             this.panel1 = new System.Windows.Forms.Panel();
             this.Grid = new DraroDor.Controls.TuxedoGrid();
@@ -2191,21 +2191,21 @@ namespace DraroDor.Forms
             // 
             // menuItemMenu
             // 
-            this.menuItemMenu.MenuItems.Add(this.menuItemBlog);
+            this.menuItemMenu.MenuItems.Add(this.menuItemInbox);
             this.menuItemMenu.MenuItems.Add(this.menuShare);
             this.menuItemMenu.MenuItems.Add(this.menuItemUpgradeCheck);
             this.menuItemMenu.MenuItems.Add(this.menuShareSeparator);
             this.menuItemMenu.MenuItems.Add(this.menuSettings);
             this.menuItemMenu.MenuItems.Add(this.menuItemAbout);
             this.menuItemMenu.MenuItems.Add(this.menuItemHelp);
-            this.menuItemMenu.MenuItems.Add(this.menuItem6);
+            this.menuItemMenu.MenuItems.Add(this.menuExitSeparator);
             this.menuItemMenu.MenuItems.Add(this.menuExit);
             this.menuItemMenu.Text = "";
             // 
-            // menuItemBlog
+            // menuItemInbox
             // 
-            this.menuItemBlog.Text = "";
-            this.menuItemBlog.Click += new System.EventHandler(this.menuItemBlog_Click);
+            this.menuItemInbox.Text = "";
+            this.menuItemInbox.Click += new System.EventHandler(this.menuItemInbox_Click);
             // 
             // menuShare
             // 
@@ -2236,9 +2236,9 @@ namespace DraroDor.Forms
             this.menuItemHelp.Text = "";
             this.menuItemHelp.Click += new System.EventHandler(this.menuItemHelp_Click);
             // 
-            // menuItem6
+            // menuExitSeparator
             // 
-            this.menuItem6.Text = "-";
+            this.menuExitSeparator.Text = "-";
             // 
             // menuExit
             // 
