@@ -111,7 +111,7 @@ namespace DraroDor.Controls
         /// </summary>
         private void NotifySelected()
         {
-            TuxedoCommandBarItem s = (TuxedoCommandBarItem)GridItems[SelectedNdx];
+            TuxedoCommandBarItem s = GridItems[SelectedNdx];
            OnGridItemClicked(new TuxedoCommandBarEventArgs(s));
         }
         #endregion
@@ -156,7 +156,7 @@ namespace DraroDor.Controls
             {
                 for (int ndx = 0; ndx < GridItems.Count; ndx++)
                 {
-                    TuxedoCommandBarItem s = (TuxedoCommandBarItem)GridItems[ndx];
+                    TuxedoCommandBarItem s = GridItems[ndx];
                     if (s != null && s.RcTile.Contains(e.X, e.Y))
                     {
                         SelectedNdx = ndx;
@@ -364,7 +364,7 @@ namespace DraroDor.Controls
             {
                 Rectangle rcTile = new Rectangle();
                 int ndx = SelectedNdx;
-                TuxedoCommandBarItem s = (TuxedoCommandBarItem)GridItems[ndx];
+                TuxedoCommandBarItem s = GridItems[ndx];
 
                 int row = 0;
                 int col = 0;
@@ -677,7 +677,7 @@ namespace DraroDor.Controls
 
             for (int ndx = 0; ndx < GridItems.Count; ndx++)
             {
-                TuxedoCommandBarItem s = (TuxedoCommandBarItem)GridItems[ndx];
+                TuxedoCommandBarItem s = GridItems[ndx];
 
                 if (null != s)
                 {

@@ -153,7 +153,7 @@ namespace DraroDor.Forms
 
                         for (int locIdx = 0; locIdx < WeatherCache.Instance.Items.Count; locIdx++)
                         {
-                            LocationItem locItem = (LocationItem)WeatherCache.Instance.Items[locIdx];
+                            LocationItem locItem = WeatherCache.Instance.Items[locIdx];
 
                             if (
                                 (locItem != null) &&
@@ -296,7 +296,7 @@ namespace DraroDor.Forms
             {
                 int traceInterval = Utility.ParseInteger(Configuration.GetProperty("tracememoryinterval"));
                 if (traceInterval == 0) { traceInterval = 30000; }
-                TaskManager.AddTask(new TaskManager.TaskCallback(Logger.TraceMemory), (double)traceInterval, "TraceMemory");
+                TaskManager.AddTask(new TaskManager.TaskCallback(Logger.TraceMemory), traceInterval, "TraceMemory");
 
                 Logger.TraceMemory();
             }
@@ -1551,7 +1551,7 @@ namespace DraroDor.Forms
         private bool LoadProductForm(CatalogItem item, bool bCalledFromExtras)
         {
             bool bQuitApp = false;
-            bool success = (bool)Helper.ShowPexCatalogForm(item, out bQuitApp);
+            bool success = Helper.ShowPexCatalogForm(item, out bQuitApp);
 
             if (bCalledFromExtras)
             {
@@ -1869,7 +1869,7 @@ namespace DraroDor.Forms
                     logger.warning("NO conectivity during autoupdate.");
                     return;   //no need to do autoupdate
                 }
-                if ((int)Microsoft.WindowsMobile.Status.SystemState.PowerBatteryStrength <= (int)BatteryLevel.Low)
+                if (Microsoft.WindowsMobile.Status.SystemState.PowerBatteryStrength <= BatteryLevel.Low)
                 {
                     logger.warning("LOW battery state during autoupdate.");
                     return;   //no need to do autoupdate
@@ -2044,14 +2044,14 @@ namespace DraroDor.Forms
             {
                 if (cat.ID.Equals(CategoryId))
                 {
-                    catCategory = (CatalogCategory)cat;
+                    catCategory = cat;
                     break;
                 }
             }
 
             if (catCategory != null)
             {
-                bAppShutdown = (bool)Helper.ShowPexCatalogForm(catCategory, out bPurchased);
+                bAppShutdown = Helper.ShowPexCatalogForm(catCategory, out bPurchased);
             }
 
             if (ProvideServiceOwner != null)
@@ -2109,7 +2109,7 @@ namespace DraroDor.Forms
         {
             if (this.ProvideServiceOwner != null)
             {
-                ((Control)ProvideServiceOwner).Visible = false;
+                ProvideServiceOwner.Visible = false;
                 return;
             }
 
@@ -2124,7 +2124,7 @@ namespace DraroDor.Forms
         {
             if (this.ProvideServiceOwner != null)
             {
-                ((Control)ProvideServiceOwner).Visible = true;
+                ProvideServiceOwner.Visible = true;
                 return;
             }
 
