@@ -258,8 +258,7 @@ namespace DraroDor.Controls
             for (int i = 0; i < Items.Count; i++)
             {
                 DraroDorTabItem item = Items[i];
-                Rectangle rcItem = new Rectangle(0, 0, 0, 0);
-                rcItem = new Rectangle(0, item.End, imgTabStart.Width, item.Start - item.End);
+                Rectangle rcItem = new Rectangle(0, item.End, imgTabStart.Width, item.Start - item.End);
                 if (rcItem.Contains(pt))
                 {
                     return i;

@@ -536,7 +536,7 @@ namespace DraroDor.Forms
 				// Nothing changes when banner ads are off, so the banner keeps its current
 				// visibility.
 				List<ISupportGetTickerText> m_news = new List<ISupportGetTickerText>();
-				AdvertisingItem ai = new AdvertisingItem();
+				AdvertisingItem ai;
 
 				// The cursor is reset before reading, so all cached ads are collected until the
 				// cache returns null.

@@ -290,7 +290,7 @@ namespace DraroDor.Forms
             logger.entering("MainForm", "MainForm_Load");
 
             Rectangle rect = Screen.PrimaryScreen.Bounds;
-            Utility.InitializeApplication(rect.Width, Screen.PrimaryScreen.Bounds.Height);
+            Utility.InitializeApplication(rect.Width, rect.Height);
 
             if (Constants.TraceMemory)
             {
@@ -895,8 +895,7 @@ namespace DraroDor.Forms
             {
                 case GridTypes.DraroDorGrid:
                     {
-                        char[] chArray = new char[] { ',' };
-                        string[] aryKnownPlugins = ExpressSettings.ChannelOrder.Split(chArray); ;
+                        string[] aryKnownPlugins = ExpressSettings.ChannelOrder.Split(',');
                         int iPos = 0;
                         foreach (string sPlugin in aryKnownPlugins)
                         {
@@ -934,8 +933,7 @@ namespace DraroDor.Forms
             {
                 LoadForm(formType, null);
 
-                char[] chArray = new char[] { ',' };
-                string[] aryKnownPlugins = ExpressSettings.ChannelOrder.Split(chArray);
+                string[] aryKnownPlugins = ExpressSettings.ChannelOrder.Split(',');
 
                 if (aryKnownPlugins[e.Item.ID] == "NEWS" || this.bUpdateNews == true)
                     UpdateNewsTicker();
@@ -1059,7 +1057,6 @@ namespace DraroDor.Forms
         private void ProxyControl_ProxyRequestCancelled(object sender)
         {
             logger.info("ProxyControl_ProxyRequestCompleted");
-            SupercallProxyServer ps = (SupercallProxyServer)ProxyControl.ProxyServer;
             Controls.Remove(ProxyControl);
             ProxyControl.Dispose();
             ProxyControl = null;
@@ -1350,8 +1347,7 @@ namespace DraroDor.Forms
         }
         private string AliasFromFormType(string formType)
         {
-            char[] chArray = new char[] { ',' };
-            string[] aryKnown = ExpressSettings.ChannelOrder.Split(chArray);
+            string[] aryKnown = ExpressSettings.ChannelOrder.Split(',');
             RegisteredPlugin plugin;
 
             foreach (string t in aryKnown)
@@ -1380,8 +1376,7 @@ namespace DraroDor.Forms
         }
         private string FormTypeFromID(int ID)
         {
-            char[] chArray = new char[] { ',' };
-            string[] aryKnown = ExpressSettings.ChannelOrder.Split(chArray);
+            string[] aryKnown = ExpressSettings.ChannelOrder.Split(',');
 
             RegisteredPlugin rp = ExpressSettings.Instance.GetPlugin(aryKnown[ID]);
             if (rp != null)
@@ -1397,8 +1392,7 @@ namespace DraroDor.Forms
 
             object returnVal = null;
 
-            char[] chArray = new char[] { '.' };
-            string[] args = type_string.Split(chArray);
+            string[] args = type_string.Split('.');
             if (args.GetUpperBound(0) > 0)
             {
                 try

@@ -507,10 +507,9 @@ namespace DraroDor.Forms
                     // Add the message
                     sSmsBody = sSmsBody.Replace("<Message>", rfShareMessage.StrFieldValue);
 
-                    char[] sep = new char[] { ',' };
                     // Each comma-separated entry is formatted and sent on its own. A failure for
                     // one entry does not stop the rest.
-                    string[] phones = rfShareTo.StrFieldValue.Split(sep);
+                    string[] phones = rfShareTo.StrFieldValue.Split(',');
                     string success = string.Empty;
                     foreach (string phonesplit in phones)
                     {

@@ -62,8 +62,7 @@ namespace DraroDor.Upgrades
 
         public static string CalcUpgradeFilePathName(string fileName)
         {
-            string path = String.Empty;
-            path = Path.GetDirectoryName(Assembly.GetExecutingAssembly().ManifestModule.FullyQualifiedName);
+            string path = Path.GetDirectoryName(Assembly.GetExecutingAssembly().ManifestModule.FullyQualifiedName);
             if (!path.EndsWith("\\")) path += "\\";
             path += "upgrades\\";
             
