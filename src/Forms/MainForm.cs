@@ -1056,7 +1056,7 @@ namespace DraroDor.Forms
         }
         private void ProxyControl_ProxyRequestCancelled(object sender)
         {
-            logger.info("ProxyControl_ProxyRequestCompleted");
+            logger.info("ProxyControl_ProxyRequestCancelled");
             Controls.Remove(ProxyControl);
             ProxyControl.Dispose();
             ProxyControl = null;

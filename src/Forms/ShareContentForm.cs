@@ -88,7 +88,7 @@ namespace DraroDor.Forms
 
         public ShareContentForm()
         {
-            PEXShared.util.logging.Logger.global.entering("ExpressSettingsForm", "ctor");
+            PEXShared.util.logging.Logger.global.entering("ShareContentForm", "ctor");
             InitializeComponent();
             LocalizeForm();
 
