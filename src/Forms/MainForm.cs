@@ -316,7 +316,7 @@ namespace DraroDor.Forms
                 Close(); return;
             }
 
-            TabControl_TabItemSelected(this, 0);
+            TabControl_TabItemSelected(this, (int)GridTypes.DraroDorGrid);
             ShowControls();
 
             bool isNewerVersion = ExpressSettings.IsNewerVersion();

@@ -29,13 +29,13 @@ namespace DraroDor.Upgrades
                 Byte[] b = new Byte[20480];
 
                 Utility.ResetSleepTimer();
-                int read = wr.GetResponseStream().Read(b, 0, 20480);
+                int read = wr.GetResponseStream().Read(b, 0, b.Length);
                 while (read > 0)
                 {
                     fsout.Write(b, 0, read);
                     fsout.Flush();
                     Utility.ResetSleepTimer();
-                    read = wr.GetResponseStream().Read(b, 0, 20480);
+                    read = wr.GetResponseStream().Read(b, 0, b.Length);
                 }
             }
             finally
