@@ -512,12 +512,8 @@ namespace DraroDor.Controls
                 g.DrawImage(bmpE, rcTile.Right - bmpE.Width, y);
             }
             // draw corners
-            {
-                g.DrawImage(bmpNW, rcTile.Left, rcTile.Top);
-            }
-            {
-                g.DrawImage(bmpNE, rcTile.Right - bmpNE.Width, rcTile.Top);
-            }
+            g.DrawImage(bmpNW, rcTile.Left, rcTile.Top);
+            g.DrawImage(bmpNE, rcTile.Right - bmpNE.Width, rcTile.Top);
             g.DrawImage(bmpSW, rcTile.Left, rcTile.Bottom - bmpSW.Height);
             g.DrawImage(bmpSE, rcTile.Right - bmpSE.Width, rcTile.Bottom - bmpSE.Height);
 
