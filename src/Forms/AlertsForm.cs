@@ -535,7 +535,7 @@ namespace DraroDor.Forms
 			{
 				// Nothing changes when banner ads are off, so the banner keeps its current
 				// visibility.
-				List<ISupportGetTickerText> m_news = new List<ISupportGetTickerText>();
+				List<ISupportGetTickerText> bannerAds = new List<ISupportGetTickerText>();
 				AdvertisingItem ai;
 
 				// The cursor is reset before reading, so all cached ads are collected until the
@@ -543,11 +543,11 @@ namespace DraroDor.Forms
 				AdvertisingCache.ResetBannerAds();
 				while ( ( ai = AdvertisingCache.GetNextBannerAd() ) != null)
 				{
-					m_news.Add( ai );
+					bannerAds.Add( ai );
 				}
-				if (m_news.Count > 0)
+				if (bannerAds.Count > 0)
 				{
-					this.AdsBanner.LoadMessageList(m_news, true);
+					this.AdsBanner.LoadMessageList(bannerAds, true);
 					this.AdsBanner.Start();
 					this.AdsBanner.Visible = true;
 				}
