@@ -1,5 +1,4 @@
 // Stand-in for the Windows Mobile SDK's Microsoft.WindowsMobile.Forms.ChooseContactDialog (this machine has no phone): a modal form listing the contacts of device.xml.
-using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using Microsoft.WindowsMobile.PocketOutlook;
@@ -23,10 +22,10 @@ namespace Microsoft.WindowsMobile.Forms
 			ListBox list = new ListBox { Dock = DockStyle.Fill };
 			foreach (Contact c in OutlookSession.Contacts)
 			{
-				foreach (ContactProperty p in Enum.GetValues(typeof(ContactProperty)))
+				foreach (ContactProperty p in this.RequiredProperties ?? new ContactProperty[0])
 				{
 					string value = (string)typeof(Contact).GetProperty(p.ToString()).GetValue(c, null);
-					if (Array.IndexOf(this.RequiredProperties ?? new ContactProperty[0], p) >= 0 && value.Length > 0)
+					if (value.Length > 0)
 					{
 						contacts.Add(c);
 						values.Add(value);
